@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace Telrolin.Plugins.GameServices
+{
+    /// <summary>
+    /// Empty MonoBehaviour; Start and Update do nothing.
+    /// </summary>
+    public class NativeGameService : MonoBehaviour
+    {
+        void Start()
+        {
+
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+
+        }
+    }
+}
