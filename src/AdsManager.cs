@@ -408,7 +408,8 @@ public class AdsManager : MonoBehaviour {
     #endregion
 
     /// <summary>
-    /// Errors from the banner teardown are swallowed so the component destroy below still runs.
+    /// Errors from the banner teardown are swallowed so the manager's GameObject is still
+    /// destroyed below.
     /// </summary>
     public void TryDestroy()
     {
@@ -423,7 +424,7 @@ public class AdsManager : MonoBehaviour {
         }
 
         if (transform != null) {
-            Destroy(transform);
+            Destroy(gameObject);
         }
     }
 

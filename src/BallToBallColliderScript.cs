@@ -1,4 +1,6 @@
 using UnityEngine;
+using Telrolin.Game.Utils;
+using Telrolin.ArcadeMachine;
 
 /// <summary>
 /// Click volume grows with the other ball's speed but never goes above the saved sound setting.
@@ -11,7 +13,7 @@ public class BallToBallColliderScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         currentAudioSource = GetComponent<AudioSource>();
-        sound = PlayerPrefs.GetFloat("sound");
+        sound = SingletonInstance<AppData>.Instance.SoundIsOn ? 1 : 0;
 
         currentAudioSource.volume = sound;
 	}

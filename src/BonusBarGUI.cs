@@ -114,10 +114,10 @@ public class BonusBarGUI : MonoBehaviour
 
             // Saved only after the count ends, so stopping midway saves nothing.
             PlayerPrefs.SetInt("lastpoints", SingletonInstance<AppData>.Instance.Score);
-            PlayerPrefs.SetInt("totalpoints", points);
-            if (SingletonInstance<AppData>.Instance.Score > PlayerPrefs.GetInt("high"))
+            SingletonInstance<AppData>.Instance.Points = points;
+            if (SingletonInstance<AppData>.Instance.Score > SingletonInstance<AppData>.Instance.Highscore)
             {
-                PlayerPrefs.SetInt("high", SingletonInstance<AppData>.Instance.Score);
+                SingletonInstance<AppData>.Instance.Highscore = SingletonInstance<AppData>.Instance.Score;
             }
 
             yield return new WaitForSeconds(0.25f);

@@ -229,6 +229,9 @@ public class main : MonoBehaviour
         Init();
         DetectPlatform();
         FindLCD();
+        pauseBoard = UIController.Panels[3].transform.parent.gameObject;
+        overBoard = UIController.Panels[4].transform.parent.gameObject;
+        loadBoard = UIController.LoadingView;
 
         scoreLCD.text = SingletonInstance<AppData>.Instance.Score.ToString();
         highScoreLCD.text = SingletonInstance<AppData>.Instance.Highscore.ToString();
@@ -1265,7 +1268,7 @@ public class main : MonoBehaviour
 
             Time.timeScale = gameSpeed;
             gotHighScore = false;
-            Application.LoadLevel("menuRe");
+            Application.LoadLevel("Menu_2");
         }
     }
 

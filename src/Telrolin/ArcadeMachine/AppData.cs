@@ -1,5 +1,4 @@
 using Telrolin.Game.Utils;
-using UnityEngine.Networking;
 using System;
 using UnityEngine;
 using Telrolin.ArcadeMachine.UI;

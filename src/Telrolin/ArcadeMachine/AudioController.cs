@@ -43,7 +43,7 @@ namespace Telrolin.ArcadeMachine
             if (!SingletonInstance<AppData>.Instance.SoundIsOn)
                 return;
 
-            _source.PlayOneShot(SoundButtonClick);
+            _source.PlayOneShot(SoundDrop);
         }
 
         public void PlayButtonClick()

@@ -1,4 +1,5 @@
 using Telrolin.ArcadeMachine;
+using Telrolin.Game.Network;
 using Telrolin.Game.Utils;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,10 +22,16 @@ namespace Telrolin.ArcadeMachine
 
 		void OnEnable()
 		{
+			UnitySocialController.Instance.OnChallangeStartCalled += UnitySocialController_Instance_OnChallangeStartCalled;
+			UnitySocialController.Instance.OnRewardCoinsRecieved += UnitySocialController_Instance_OnRewardCoinsRecieved;
 		}
 
 		void OnDisable()
 		{
+			if (_isAppQuit) { return; }
+
+			UnitySocialController.Instance.OnChallangeStartCalled -= UnitySocialController_Instance_OnChallangeStartCalled;
+			UnitySocialController.Instance.OnRewardCoinsRecieved -= UnitySocialController_Instance_OnRewardCoinsRecieved;
 		}
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Runtime.InteropServices;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.Video;
 
@@ -109,6 +108,8 @@ namespace RalvoTo.Games.HouseAd
 
             OnOpen.Invoke();
             
+            Video.url = Offer.VideoUrl;
+            LabelTitle.text = Offer.Title;
             Video.Play();
             
             Analytics.CustomEvent("Promo",new System.Collections.Generic.Dictionary<string, object> {
@@ -138,6 +139,10 @@ namespace RalvoTo.Games.HouseAd
 		}
 
         public void Hide() {
+            OfferWall.SetActive(false);
+            VideoView.enabled = false;
+            Video.Stop();
+            OnClose.Invoke();
         }
 
 		public void AppstoreClosed() {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Telrolin.ArcadeMachine.Game;
-using Telrolin.ArcadeMachine.UI.Store;
 using Telrolin.Game.Network;
 using Telrolin.Game.Utils;
 using Telrolin.Plugins.Achievements;

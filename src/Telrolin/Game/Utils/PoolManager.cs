@@ -7,6 +7,8 @@ namespace Telrolin.Game.Utils
     {
         public PoolItem[] Items;
         GameObject[] _items;
+        int[] _firstItem;
+        int[] _handedOut;
         public Vector3 PoolItemHidePosition;
 
         private void Start()
@@ -21,8 +23,10 @@ namespace Telrolin.Game.Utils
         private void PreparePool()
         {
             List<GameObject> items = new List<GameObject>();
+            _firstItem = new int[Items.Length];
             for (int i = 0; i < Items.Length; i++)
             {
+                _firstItem[i] = items.Count;
                 if (!Items[i].IsCreated)
                 {
                     for (int j = 0; j < Items[i].Count; j++)
@@ -37,19 +41,32 @@ namespace Telrolin.Game.Utils
             }
 
             _items = items.ToArray();
+            _handedOut = new int[Items.Length];
         }
 
         /// <summary>
-        /// Both Instantinate overloads return null for every index.
+        /// Both Instantinate overloads hand out the instances made for Items[index] in turn, with
+        /// their components on; an entry that was not pooled gives null.
         /// </summary>
         public GameObject Instantinate(int index, Vector3 position)
         {
-            return null;
+            GameObject item = Instantinate(index);
+            if (item)
+            {
+                item.transform.position = position;
+            }
+            return item;
         }
 
         public GameObject Instantinate(int index)
         {
-            return null;
+            if (Items[index].IsCreated || Items[index].Count == 0)
+            {
+                return null;
+            }
+            GameObject item = _items[_firstItem[index] + _handedOut[index]++ % Items[index].Count];
+            item.GetComponent<PoolObject>().EnableComponents();
+            return item;
         }
     }
 

@@ -75,7 +75,7 @@ namespace Telrolin.Plugins.GameServices
         {
             if (result == null)
             {
-                // _topScoresDelegate must be set before any result arrives, null included.
+                // _topScoresDelegate is the callback GetTopScores was last given.
                 _topScoresDelegate(null);
             }
             else
@@ -114,6 +114,7 @@ namespace Telrolin.Plugins.GameServices
         /// </summary>
         public void GetTopScores(System.Action<UsersMiniData[]> callback)
         {
+            _topScoresDelegate = callback;
             if (_topScores != null && _topScores.Length > 0)
             {
                 callback(_topScores);
@@ -167,10 +168,10 @@ namespace Telrolin.Plugins.GameServices
                 }
                 else if (!Social.localUser.authenticated)
                 {
-                    // Callback is stored after Authenticate is called; a synchronous reply would
-                    // retry with the previous callback.
-                    gameService.Authenticate(LoadScoresAfterAuthentication);
+                    // Callback is stored before Authenticate is called, so a synchronous reply
+                    // retries with this callback.
                     _retryCallback = callback;
+                    gameService.Authenticate(LoadScoresAfterAuthentication);
                 }
                 else
                 {
@@ -221,7 +222,7 @@ namespace Telrolin.Plugins.GameServices
             }
         }
         /// <summary>
-        /// Retries with the saved callback after sign-in; on failure that callback is never called.
+        /// Retries with the saved callback after sign-in; on failure that callback gets null.
         /// </summary>
         private void LoadScoresAfterAuthentication(bool auth)
         {
@@ -230,6 +231,7 @@ namespace Telrolin.Plugins.GameServices
             }
             else{
                 Debug.Log("GOOGLE PLAY SERVICE FAILED");
+                _retryCallback(null);
             }
         }
 

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Example
+{
+    /// <summary>
+    /// What the scene files would hold, in code: objects, components and blank art. The scene
+    /// builders use it; nothing here runs a script.
+    /// </summary>
+    public static class SceneKit
+    {
+        public static GameObject Make(string name, Transform parent = null, bool active = true)
+        {
+            var g = new GameObject(name);
+            if (parent != null) g.transform.SetParent(parent, false);
+            g.SetActive(active);
+            return g;
+        }
+
+        public static GameObject Make(string name, Vector3 position, Transform parent = null, bool active = true)
+        {
+            GameObject g = Make(name, parent, active);
+            g.transform.localPosition = position;
+            return g;
+        }
+
+        /// <summary>A UI object (RectTransform).</summary>
+        public static GameObject Ui(string name, Transform parent = null, bool active = true)
+        {
+            var g = new GameObject(name, typeof(RectTransform));
+            if (parent != null) g.transform.SetParent(parent, false);
+            g.SetActive(active);
+            return g;
+        }
+
+        public static T Add<T>(GameObject g, Action<T> set = null) where T : Component
+        {
+            T c = g.AddComponent<T>();
+            set?.Invoke(c);
+            return c;
+        }
+
+        public static Button MakeButton(string name, Transform parent, UnityAction onClick = null, bool active = true)
+        {
+            GameObject g = Ui(name, parent, active);
+            Image image = g.AddComponent<Image>();
+            image.sprite = Blank(name);
+            Button button = g.AddComponent<Button>();
+            button.image = image;
+            if (onClick != null) button.onClick.AddListener(onClick);
+            return button;
+        }
+
+        public static Text MakeText(string name, Transform parent, string text = "", bool active = true)
+        {
+            Text t = Ui(name, parent, active).AddComponent<Text>();
+            t.text = text;
+            return t;
+        }
+
+        public static TextMesh MakeTextMesh(string name, Transform parent = null, string text = "")
+        {
+            TextMesh t = Make(name, parent).AddComponent<TextMesh>();
+            t.text = text;
+            return t;
+        }
+
+        static readonly Dictionary<string, Texture2D> _textures = new Dictionary<string, Texture2D>();
+
+        /// <summary>Blank art: an empty texture with a name.</summary>
+        public static Texture2D Texture(string name) => new Texture2D(4, 4) { name = name };
+
+        public static Sprite Blank(string name)
+        {
+            Sprite s = Sprite.Create(Texture(name), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+            s.name = name;
+            return s;
+        }
+
+        public static Sprite[] Blanks(string prefix, int count)
+        {
+            var sprites = new Sprite[count];
+            for (int i = 0; i < count; i++) sprites[i] = Blank(prefix + i);
+            return sprites;
+        }
+
+        public static Material MaterialNamed(string name) => new Material { name = name };
+
+        public static AudioClip Clip(string name) => new AudioClip { name = name };
+    }
+}
