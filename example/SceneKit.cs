@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -67,8 +66,6 @@ namespace Example
             t.text = text;
             return t;
         }
-
-        static readonly Dictionary<string, Texture2D> _textures = new Dictionary<string, Texture2D>();
 
         /// <summary>Blank art: an empty texture with a name.</summary>
         public static Texture2D Texture(string name) => new Texture2D(4, 4) { name = name };

@@ -45,7 +45,14 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
         public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "ArcadeMachineData");
+        static string _dataPath;
+
+        /// <summary>The app's data folder; like a device's, it is there from the start.</summary>
+        public static string persistentDataPath
+        {
+            get => _dataPath ?? (persistentDataPath = Path.Combine(Path.GetTempPath(), "ArcadeMachineData"));
+            internal set => _dataPath = Directory.CreateDirectory(value).FullName;
+        }
         public static int targetFrameRate = -1;
         public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor;
         public static string loadedLevelName => SceneManager.GetActiveScene().name;
