@@ -48,15 +48,7 @@ namespace Example
             });
             GameObject balls = SceneKit.Make("Balls", scene.transform);
 
-            GameObject audio = SceneKit.Make("AudioController");
-            SceneKit.Add<AudioSource>(audio);
-            SceneKit.Add<AudioController>(audio, a =>
-            {
-                a.SoundButtonClick = SceneKit.Clip("button_click");
-                a.SoundMachineBounce = SceneKit.Clip("machine_bounce");
-                a.SoundBallBounce = SceneKit.Clip("ball_bounce");
-                a.SoundDrop = SceneKit.Clip("drop");
-            });
+            SceneKit.MakeAudioController();
 
             var ballPrefabs = new GameObject[GameScene.BallSizes.Length];
             for (int i = 0; i < ballPrefabs.Length; i++)
@@ -144,9 +136,8 @@ namespace Example
                 p.PoolItemHidePosition = new Vector3(0, -100, 0);
             });
 
-            GameObject cameraObject = SceneKit.Make("Main Camera", new Vector3(-0.06f, 3.329777f, 65.20628f));
-            cameraObject.tag = "MainCamera";
-            SceneKit.Add<Camera>(cameraObject, c => c.fieldOfView = 68);
+            GameObject cameraObject = SceneKit.MakeCamera(new Vector3(-0.06f, 3.329777f, 65.20628f));
+            cameraObject.GetComponent<Camera>().fieldOfView = 68;
             SceneKit.Add<AudioSource>(cameraObject);
 
             // The canvas with the score and the time.

@@ -94,15 +94,7 @@ namespace Example
 
             // The sound controllers the scripts reach as singletons; the menu's, when it was loaded
             // first, are kept and these remove themselves.
-            GameObject audio = SceneKit.Make("AudioController");
-            SceneKit.Add<AudioSource>(audio);
-            SceneKit.Add<AudioController>(audio, a =>
-            {
-                a.SoundButtonClick = SceneKit.Clip("button_click");
-                a.SoundMachineBounce = SceneKit.Clip("machine_bounce");
-                a.SoundBallBounce = SceneKit.Clip("ball_bounce");
-                a.SoundDrop = SceneKit.Clip("drop");
-            });
+            SceneKit.MakeAudioController();
             GameObject audioOld = SceneKit.Make("AudioControllerOld");
             SceneKit.Add<AudioSource>(audioOld);
             SceneKit.Add<AudioControllerOld>(audioOld, a =>
@@ -133,9 +125,8 @@ namespace Example
             });
             SceneKit.Add<DifferentResolutionY>(bonusBar, d => Field(d, "bgui", bonus));
 
-            GameObject cameraObject = SceneKit.Make("Main Camera", new Vector3(-0.06f, 9, 65.20628f));
-            cameraObject.tag = "MainCamera";
-            SceneKit.Add<Camera>(cameraObject, c => c.fieldOfView = 68);
+            GameObject cameraObject = SceneKit.MakeCamera(new Vector3(-0.06f, 9, 65.20628f));
+            cameraObject.GetComponent<Camera>().fieldOfView = 68;
             SceneKit.Add<AudioSource>(cameraObject);
             SceneKit.Add<cameraFixer>(cameraObject);
             main game = SceneKit.Add<main>(cameraObject, m =>

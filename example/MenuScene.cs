@@ -27,16 +27,14 @@ namespace Example
     {
         public static void Build()
         {
-            GameObject camera = SceneKit.Make("Main Camera", new Vector3(0, 1, -10));
-            camera.tag = "MainCamera";
-            UiBuilder.Add<Camera>(camera);
-            AudioSource music = UiBuilder.Add<AudioSource>(camera);
+            GameObject camera = SceneKit.MakeCamera(new Vector3(0, 1, -10));
+            AudioSource music = SceneKit.Add<AudioSource>(camera);
             music.clip = SceneKit.Clip("menu_music");
             music.loop = true;
             music.volume = 0.7f;
 
             // The ad manager wakes before AppData, which destroys it when ads are removed.
-            AdsManager ads = UiBuilder.Add<AdsManager>(SceneKit.Make("AdsManager"));
+            AdsManager ads = SceneKit.Add<AdsManager>(SceneKit.Make("AdsManager"));
             AdsData adsData = ScriptableObject.CreateInstance<AdsData>();
             adsData.name = "AdsData";
             adsData.Android = new AdsData.PlatformSpecific
@@ -56,17 +54,11 @@ namespace Example
             UiBuilder.SetField(ads, "AdsData", adsData);
             ads.DebugTestSuit = true;
 
-            UiBuilder.Add<AppData>(SceneKit.Make("AppData"));
+            SceneKit.Add<AppData>(SceneKit.Make("AppData"));
 
-            GameObject audio = SceneKit.Make("AudioController");
-            UiBuilder.Add<AudioSource>(audio);
-            AudioController sounds = UiBuilder.Add<AudioController>(audio);
-            sounds.SoundButtonClick = SceneKit.Clip("button_click");
-            sounds.SoundMachineBounce = SceneKit.Clip("machine_bounce");
-            sounds.SoundBallBounce = SceneKit.Clip("ball_bounce");
-            sounds.SoundDrop = SceneKit.Clip("drop");
+            SceneKit.MakeAudioController();
 
-            GameServiceController gameService = UiBuilder.Add<GameServiceController>(SceneKit.Make("GameServiceController"));
+            GameServiceController gameService = SceneKit.Add<GameServiceController>(SceneKit.Make("GameServiceController"));
             gameService.GoogleLeaderboardId = GPGSIds.leaderboard_basketball_machine;
 
             UIController ui = UiBuilder.Build(false);
@@ -74,7 +66,7 @@ namespace Example
 
             BuildHouseAd(ui, menu);
 
-            UnitySocialCallbackHandler social = UiBuilder.Add<UnitySocialCallbackHandler>(SceneKit.Make("UnitySocialCallbackHandler"));
+            UnitySocialCallbackHandler social = SceneKit.Add<UnitySocialCallbackHandler>(SceneKit.Make("UnitySocialCallbackHandler"));
             social.StatChallangeCall.AddListener(ui.ButtonStartGame);
             social.StatChallangeOneLevelCall.AddListener(() => ui.ButtonStartGameOneChallange(false));
             social.StatChallangeMovingBasketCall.AddListener(() => ui.ButtonStartGameMovingBasket(false));
@@ -87,12 +79,12 @@ namespace Example
         static void BuildHouseAd(UIController ui, MenuController menu)
         {
             GameObject g = SceneKit.Make("HouseAdController");
-            HouseAdController houseAd = UiBuilder.Add<HouseAdController>(g);
-            houseAd.Video = UiBuilder.Add<VideoPlayer>(g);
+            HouseAdController houseAd = SceneKit.Add<HouseAdController>(g);
+            houseAd.Video = SceneKit.Add<VideoPlayer>(g);
 
             GameObject wall = SceneKit.Ui("HouseAdWall", ui.transform, false);
             houseAd.OfferWall = wall;
-            houseAd.VideoView = UiBuilder.Add<Image>(SceneKit.Ui("HouseAdVideo", wall.transform));
+            houseAd.VideoView = SceneKit.Add<Image>(SceneKit.Ui("HouseAdVideo", wall.transform));
             houseAd.VideoView.enabled = false;
             houseAd.LabelTitle = SceneKit.MakeText("HouseAdTitle", wall.transform);
             // HouseAdController joins these two to its own handlers in Start.

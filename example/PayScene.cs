@@ -9,13 +9,11 @@ namespace Example
     {
         public static void Build()
         {
-            GameObject camera = SceneKit.Make("Main Camera", new Vector3(0, 1, -10));
-            camera.tag = "MainCamera";
-            UiBuilder.Add<Camera>(camera);
+            SceneKit.MakeCamera(new Vector3(0, 1, -10));
 
             // Pay is internal to the game's assembly; the scene file names its script by type.
             Type pay = typeof(SplashCanvas).Assembly.GetType("Facebook.Unity.Example.Pay", true);
-            UiBuilder.Add(SceneKit.Make("Pay"), pay);
+            SceneKit.Add(SceneKit.Make("Pay"), pay);
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using Telrolin.ArcadeMachine;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -35,12 +37,51 @@ namespace Example
             return g;
         }
 
+        /// <summary>
+        /// Adds a script as the scene file would hold it: every serialized UnityEvent exists, and
+        /// serialized arrays and strings left unset are empty, not null (the engine's deserializer).
+        /// </summary>
         public static T Add<T>(GameObject g, Action<T> set = null) where T : Component
         {
-            T c = g.AddComponent<T>();
+            var c = (T)Add(g, typeof(T));
             set?.Invoke(c);
             return c;
         }
+
+        public static Component Add(GameObject g, Type type)
+        {
+            Component c = g.AddComponent(type);
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || f.GetValue(c) != null) continue;
+                    if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                    else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (typeof(UnityEventBase).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                }
+            }
+            return c;
+        }
+
+        /// <summary>"Main Camera", tagged MainCamera, with its Camera.</summary>
+        public static GameObject MakeCamera(Vector3 position)
+        {
+            GameObject camera = Make("Main Camera", position);
+            camera.tag = "MainCamera";
+            Add<Camera>(camera);
+            return camera;
+        }
+
+        /// <summary>The sound controller the scripts reach as a singleton, with its source and clips.</summary>
+        public static AudioController MakeAudioController() =>
+            Add<AudioController>(Add<AudioSource>(Make("AudioController")).gameObject, a =>
+            {
+                a.SoundButtonClick = Clip("button_click");
+                a.SoundMachineBounce = Clip("machine_bounce");
+                a.SoundBallBounce = Clip("ball_bounce");
+                a.SoundDrop = Clip("drop");
+            });
 
         public static Button MakeButton(string name, Transform parent, UnityAction onClick = null, bool active = true)
         {

@@ -9,14 +9,12 @@ namespace Example
     {
         public static void Build()
         {
-            GameObject camera = SceneKit.Make("Main Camera", new Vector3(0, 1, -10));
-            camera.tag = "MainCamera";
-            UiBuilder.Add<Camera>(camera);
+            SceneKit.MakeCamera(new Vector3(0, 1, -10));
 
             GameObject canvas = SceneKit.Ui("SplashCanvas");
-            UiBuilder.Add<CanvasScaler>(canvas);
-            UiBuilder.Add<SplashCanvas>(canvas).splashTime = 4f;
-            UiBuilder.Add<Image>(SceneKit.Ui("Logo", canvas.transform)).sprite = SceneKit.Blank("splash_logo");
+            SceneKit.Add<CanvasScaler>(canvas);
+            SceneKit.Add<SplashCanvas>(canvas).splashTime = 4f;
+            SceneKit.Add<Image>(SceneKit.Ui("Logo", canvas.transform)).sprite = SceneKit.Blank("splash_logo");
         }
     }
 }

@@ -49,8 +49,8 @@ namespace Example
         public static UIController Build(bool isIngame)
         {
             GameObject canvas = SceneKit.Ui("Canvas");
-            Add<CanvasScaler>(canvas);
-            UIController ui = Add<UIController>(canvas);
+            SceneKit.Add<CanvasScaler>(canvas);
+            UIController ui = SceneKit.Add<UIController>(canvas);
             ui.IsIngame = isIngame;
             ui.Panels = new PanelView[6];
 
@@ -94,13 +94,13 @@ namespace Example
         {
             GameObject root = SceneKit.Ui(name + "Root", canvas, rootActive);
             GameObject g = SceneKit.Ui(name, root.transform);
-            T panel = Add<T>(g);
-            Animator animator = Add<Animator>(g);
+            T panel = SceneKit.Add<T>(g);
+            Animator animator = SceneKit.Add<Animator>(g);
             animator.OnActivation("PanelShowDone");
             animator.OnTrigger("Show", "PanelShowDone");
             animator.OnTrigger("Hide", "PanelHideDone");
             panel.Animator = animator;
-            PanelAnimEventHandler events = Add<PanelAnimEventHandler>(g);
+            PanelAnimEventHandler events = SceneKit.Add<PanelAnimEventHandler>(g);
             events.OnPanelShow.AddListener(() => panel.PanelStateChanged(true));
             events.OnPanelHide.AddListener(() => panel.PanelStateChanged(false));
             events.OnPanelHide.AddListener(() => root.SetActive(false));
@@ -115,7 +115,7 @@ namespace Example
             menu.EntryPoint = menu.transform;
 
             GameObject buttons1 = SceneKit.Ui("MenuButton1", menu.transform);
-            Add<Animator>(buttons1);
+            SceneKit.Add<Animator>(buttons1);
             SceneKit.MakeButton("ButtonPlay", buttons1.transform, menu.ButtonPlay);
             SceneKit.MakeButton("ButtonStore", buttons1.transform, menu.ButtonStore);
             SceneKit.MakeButton("ButtonHighscore", buttons1.transform, menu.ButtonHighscore);
@@ -125,7 +125,7 @@ namespace Example
 
             GameObject buttons2 = SceneKit.Ui("MenuButton2", menu.transform, false);
             GameObject modes = SceneKit.Ui("ModeButtons", buttons2.transform);
-            Add<Animator>(modes);
+            SceneKit.Add<Animator>(modes);
             SceneKit.MakeButton("ButtonArcade", modes.transform, menu.ButtonArcadeMode);
             SceneKit.MakeButton("Button30Seconds", modes.transform, () => ui.ButtonStartGameOneChallange(true));
             SceneKit.MakeButton("ButtonMovingBasket", modes.transform, () => ui.ButtonStartGameMovingBasket(true));
@@ -169,7 +169,7 @@ namespace Example
         static TabStoreController BuildStoreTab(Transform parent, StoreController store)
         {
             GameObject g = SceneKit.Ui("TabStore", parent, false);
-            TabStoreController tab = Add<TabStoreController>(g);
+            TabStoreController tab = SceneKit.Add<TabStoreController>(g);
             tab.LabelPoints = SceneKit.MakeText("LabelPoints", g.transform);
             SceneKit.MakeButton("ButtonAddCoins", g.transform, tab.ButtonAddCoins);
 
@@ -206,8 +206,8 @@ namespace Example
                 Button item = SceneKit.MakeButton("ButtonBuy_" + kind + "_" + i, list.transform, () => buy(index));
                 SceneKit.MakeText("Price_" + kind + "_" + i, item.transform);
                 SceneKit.Ui("Selected", item.transform, false);
-                Add<Image>(SceneKit.Ui("Icon", item.transform)).sprite = SceneKit.Blank(kind.ToLower() + "_" + i);
-                Add<Image>(SceneKit.Ui("Lock", item.transform)).sprite = SceneKit.Blank("lock");
+                SceneKit.Add<Image>(SceneKit.Ui("Icon", item.transform)).sprite = SceneKit.Blank(kind.ToLower() + "_" + i);
+                SceneKit.Add<Image>(SceneKit.Ui("Lock", item.transform)).sprite = SceneKit.Blank("lock");
                 items[i] = item.gameObject;
             }
             return items;
@@ -216,11 +216,11 @@ namespace Example
         static TabObjectivesController BuildObjectivesTab(Transform parent)
         {
             GameObject g = SceneKit.Ui("TabObjectives", parent, false);
-            TabObjectivesController tab = Add<TabObjectivesController>(g);
+            TabObjectivesController tab = SceneKit.Add<TabObjectivesController>(g);
             tab.ObjectivesIds = (string[])ObjectiveTitles.Clone();
             tab.BonusPercentageLabel = SceneKit.MakeText("BonusPercentage", g.transform);
             GameObject container = SceneKit.Ui("ObjectivesContainer", g.transform);
-            Add<ContentClearer>(container);
+            SceneKit.Add<ContentClearer>(container);
             tab.ObjectivesContainer = container.transform;
             return tab;
         }
@@ -228,7 +228,7 @@ namespace Example
         static TabItemsController BuildItemsTab(Transform parent, StoreController store)
         {
             GameObject g = SceneKit.Ui("TabPoints", parent, false);
-            TabItemsController tab = Add<TabItemsController>(g);
+            TabItemsController tab = SceneKit.Add<TabItemsController>(g);
             tab.PointsLabel = SceneKit.MakeText("LabelPoints", g.transform);
             tab.PointsToGrant = new[] { 3000, 10000, 25000, 60000, 150000 };
             tab.PointToGrantOnVideo = 150;
@@ -304,7 +304,7 @@ namespace Example
         {
             GameObject root = SceneKit.Ui("OfferWallRoot", canvas, false);
             GameObject g = SceneKit.Ui("OfferWall", root.transform);
-            DialogController dialog = Add<DialogController>(g);
+            DialogController dialog = SceneKit.Add<DialogController>(g);
             dialog.Content = SceneKit.MakeText("Content", g.transform,
                 "Not enough points! Get more points, or like us on Facebook and get this item for free.");
             SceneKit.MakeButton("ButtonOfferPoints", g.transform, dialog.ButtonFirst);
@@ -320,43 +320,10 @@ namespace Example
         {
             GameObject root = SceneKit.Ui("DialogWallRoot", canvas, false);
             GameObject g = SceneKit.Ui("DialogWall", root.transform);
-            DialogController dialog = Add<DialogController>(g);
+            DialogController dialog = SceneKit.Add<DialogController>(g);
             dialog.Content = SceneKit.MakeText("Content", g.transform);
             SceneKit.MakeButton("ButtonDialogOk", g.transform, dialog.ButtonFirst);
             return dialog;
-        }
-
-        // ---- what the engine's deserializer does ----
-
-        /// <summary>
-        /// Adds a script as the scene file would hold it: every serialized UnityEvent exists, and
-        /// serialized arrays and strings left unset are empty, not null.
-        /// </summary>
-        internal static T Add<T>(GameObject g) where T : Component => (T)Add(g, typeof(T));
-
-        internal static Component Add(GameObject g, Type type)
-        {
-            Component c = g.AddComponent(type);
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || f.GetValue(c) != null) continue;
-                    if (f.FieldType == typeof(string)) f.SetValue(c, "");
-                    else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-                    else if (IsUnityEvent(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, Activator.CreateInstance(f.FieldType));
-                }
-            }
-            return c;
-        }
-
-        static bool IsUnityEvent(Type type)
-        {
-            for (; type != null; type = type.BaseType)
-            {
-                if (type.Namespace == "UnityEngine.Events" && type.Name.StartsWith("UnityEvent")) return true;
-            }
-            return false;
         }
 
         /// <summary>A private serialized field, as the inspector sets it.</summary>

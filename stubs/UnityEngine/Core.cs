@@ -26,12 +26,10 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => o is Object other ? this == other : o == null && !this;
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        public int GetInstanceID() => GetHashCode();
         public override string ToString() => name;
 
         public static void Destroy(Object obj) => Runtime.Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Runtime.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Runtime.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object obj)
         {
@@ -42,21 +40,15 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Runtime.Clone(original, null, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             Runtime.Clone(original, position, rotation, null);
-        public static Object Instantiate(Object original, Transform parent) => Runtime.Clone(original, null, null, parent);
         public static T Instantiate<T>(T original) where T : Object => (T)Runtime.Clone(original, null, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Runtime.Clone(original, position, rotation, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-            (T)Runtime.Clone(original, null, null, parent);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
         public static Object FindObjectOfType(Type type) =>
             Runtime.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g._components)
                 .FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed);
-
-        public static T[] FindObjectsOfType<T>() where T : Object =>
-            Runtime.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g._components).OfType<T>().ToArray();
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -70,7 +62,6 @@ namespace UnityEngine
         Transform _transform;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
 
@@ -122,15 +113,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => _components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed);
-        public Component GetComponent(string type) => _components.FirstOrDefault(c => c.GetType().Name == type && !c._destroyed);
         public T[] GetComponents<T>() => _components.Where(c => !c._destroyed).OfType<T>().ToArray();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) =>
-            GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            Runtime.Subtree(this).Where(g => includeInactive || g.activeInHierarchy)
-                .SelectMany(g => g.GetComponents<T>()).ToArray();
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -174,8 +157,7 @@ namespace UnityEngine
             return Runtime.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject FindWithTag(string tag) => Runtime.Objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+        public static GameObject FindGameObjectWithTag(string tag) => Runtime.Objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Runtime.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
@@ -194,10 +176,7 @@ namespace UnityEngine
 
         public bool CompareTag(string t) => _gameObject.tag == t;
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             _gameObject.SendMessage(methodName, value, options);
@@ -241,19 +220,12 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)method.Invoke(this, args));
         }
 
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopCoroutine(IEnumerator routine) => Runtime.Coroutines.Where(c => c.Routine == routine).ToList().ForEach(c => c.Stop());
-        public void StopAllCoroutines() => Runtime.Coroutines.Where(c => c.Owner == this).ToList().ForEach(c => c.Stop());
-
         public void Invoke(string methodName, float time) => Runtime.Invokes.Add(new Runtime.Invocation(this, methodName, Time.time + time));
-        public void CancelInvoke() => Runtime.Invokes.RemoveAll(i => i.Owner == this);
-        public void CancelInvoke(string methodName) => Runtime.Invokes.RemoveAll(i => i.Owner == this && i.Method == methodName);
-        public bool IsInvoking(string methodName) => Runtime.Invokes.Any(i => i.Owner == this && i.Method == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -304,32 +276,19 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
         public void Rotate(Vector3 euler) => localRotation = localRotation * Quaternion.Euler(euler);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Translate(Vector3 v) => localPosition += v;
 
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
 
         public void SetAsLastSibling()
         {
             if (_parent == null) return;
             _parent._children.Remove(this);
             _parent._children.Add(this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            if (_parent == null) return;
-            _parent._children.Remove(this);
-            _parent._children.Insert(0, this);
         }
 
         public Transform Find(string n)
@@ -342,16 +301,11 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public bool IsChildOf(Transform p) => this == p || (_parent != null && _parent.IsChildOf(p));
-
-        public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
     }
 
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta;
-        public Vector2 anchorMin, anchorMax, pivot;
     }
 }

@@ -116,7 +116,7 @@ namespace UnityEngine
         {
             var position = new Vector2(x, y);
             Vector2 delta = Input._touch.HasValue && phase != TouchPhase.Began ? position - Input._touch.Value.position : Vector2.zero;
-            Input._touch = new Touch { position = position, deltaPosition = delta, phase = phase, tapCount = 1 };
+            Input._touch = new Touch { position = position, deltaPosition = delta, phase = phase };
         }
 
         public static void PressKey(KeyCode key) => Input._keys.Add(key);

@@ -61,8 +61,7 @@ namespace UnityEngine
     public struct Resolution
     {
         public int width, height;
-        public int refreshRate;
 
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
+        public override string ToString() => $"{width} x {height}";
     }
 }

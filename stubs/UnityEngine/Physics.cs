@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics: Physics.Raycast, Rigidbody, the colliders, Collision and Cloth.
 // Nothing moves by itself and nothing collides: components hold state, and the host sends the contacts.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -15,7 +16,7 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit();
             bool found = false;
-            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            foreach (Collider c in Runtime.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>()))
             {
                 if (!c || !c.enabled) continue;
                 float? d = c.Intersect(ray);

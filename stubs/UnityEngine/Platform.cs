@@ -15,7 +15,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => EngineHost.FrameTime;
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
@@ -37,7 +36,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
@@ -54,7 +53,6 @@ namespace UnityEngine
             internal set => _dataPath = Directory.CreateDirectory(value).FullName;
         }
         public static int targetFrameRate = -1;
-        public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor;
         public static string loadedLevelName => SceneManager.GetActiveScene().name;
 
         public static void OpenURL(string url) => EngineHost.Record("OpenURL", url);
@@ -73,20 +71,18 @@ namespace UnityEngine
     {
         public static int width { get; internal set; } = 1080;
         public static int height { get; internal set; } = 1920;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = width, height = height };
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Backspace, Mouse0 }
+    public enum KeyCode { None, Escape }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public static class Input
@@ -118,7 +114,7 @@ namespace UnityEngine
             {
                 Touch t = _touch.Value;
                 if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) _touch = null;
-                else _touch = new Touch { position = t.position, phase = TouchPhase.Stationary, tapCount = 1 };
+                else _touch = new Touch { position = t.position, phase = TouchPhase.Stationary };
             }
         }
 
@@ -196,8 +192,6 @@ namespace UnityEngine
 
         public static Object Load(string path) => Load(path, typeof(Object));
 
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
         /// <summary>Reads src/Resources beside the build: a prefab as path.prefab.json, a texture as path.png.</summary>
         public static Object Load(string path, Type type)
         {
@@ -211,7 +205,6 @@ namespace UnityEngine
                 Runtime.BuildingAsset = true;
                 try { result = BuildPrefab(JObject.Parse(System.IO.File.ReadAllText(prefab)), null); }
                 finally { Runtime.BuildingAsset = false; }
-                ResolveReferences((GameObject)result);
             }
             else if (System.IO.File.Exists(png) && type.IsAssignableFrom(typeof(Texture2D)))
             {
@@ -228,9 +221,6 @@ namespace UnityEngine
         {
             foreach (string key in _loaded.Where(p => p.Value == asset).Select(p => p.Key).ToList()) _loaded.Remove(key);
         }
-
-        static readonly List<(Component component, System.Reflection.FieldInfo field, string path)> _references =
-            new List<(Component, System.Reflection.FieldInfo, string)>();
 
         static GameObject BuildPrefab(JObject node, Transform parent)
         {
@@ -250,24 +240,11 @@ namespace UnityEngine
                         f = t.GetField(p.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                     }
                     if (f == null) throw new InvalidOperationException("Unknown field " + p.Name + " of " + type.Name);
-                    // A field that holds an object of the prefab names it by its path from the prefab's root.
-                    if (typeof(Object).IsAssignableFrom(f.FieldType)) _references.Add((component, f, (string)p.Value));
-                    else f.SetValue(component, p.Value.ToObject(f.FieldType));
+                    f.SetValue(component, p.Value.ToObject(f.FieldType));
                 }
             }
             foreach (JObject child in (node["children"] as JArray ?? new JArray()).Cast<JObject>()) BuildPrefab(child, g.transform);
             return g;
-        }
-
-        static void ResolveReferences(GameObject root)
-        {
-            foreach ((Component component, System.Reflection.FieldInfo field, string path) in _references)
-            {
-                Transform t = path == "" ? root.transform : root.transform.Find(path);
-                object value = field.FieldType == typeof(GameObject) ? t?.gameObject : (object)t?.GetComponent(field.FieldType);
-                field.SetValue(component, value);
-            }
-            _references.Clear();
         }
 
         static void HostReset() => _loaded.Clear();
@@ -276,8 +253,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => EngineHost.Write(EngineHost.Logs, message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => EngineHost.Write(EngineHost.Logs, "Warning: " + message);
         public static void LogError(object message) => EngineHost.Write(EngineHost.Errors, "Error: " + message);
 
         public static void LogException(Exception exception)
@@ -302,14 +277,10 @@ namespace UnityEngine.SceneManagement
             this.name = name;
             this.buildIndex = buildIndex;
         }
-
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
     {
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
         public static Scene GetActiveScene() => Runtime.ActiveScene;
         public static void LoadScene(string name) => Runtime.RequestScene(name);
         public static void LoadScene(int index) => Runtime.RequestScene(Runtime.SceneName(index) ?? "#" + index);
@@ -320,9 +291,5 @@ namespace UnityEngine.SceneManagement
             Runtime.RequestScene(Runtime.SceneName(index) ?? "#" + index, op);
             return op;
         }
-
-        internal static void RaiseLoaded(Scene scene) => Runtime.Guard(() => sceneLoaded?.Invoke(scene, LoadSceneMode.Single));
-
-        static void HostReset() => sceneLoaded = null;
     }
 }

@@ -39,8 +39,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation = true;
         public event Action<AsyncOperation> completed;
 
         internal void Complete()
@@ -369,7 +367,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var g = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            var g = new GameObject(source.name) { tag = source.tag };
             g._activeSelf = source._activeSelf;
             if (source.transform is RectTransform) g.UseRectTransform();
             map[source] = g;
@@ -429,7 +427,7 @@ namespace UnityEngine
                 foreach (object item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
                 return list;
             }
-            if (type.IsSerializable)
+            if (type.IsDefined(typeof(SerializableAttribute), false))
             {
                 object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
@@ -473,7 +471,6 @@ namespace UnityEngine
             {
                 if (g.activeInHierarchy) Activate(g);
             }
-            SceneManager.RaiseLoaded(ActiveScene);
             op?.Complete();
         }
 
