@@ -12,7 +12,8 @@ namespace Example
     /// <summary>
     /// The start: plays the engine's part. Loads the splash scene, then reads commands from standard
     /// input, one a line, steps frames and prints what the screen would show.
-    /// Options: --platform desktop|android, --data FOLDER (where PlayerPrefs and pictures are kept).
+    /// Options: --platform desktop|android, --data FOLDER (where PlayerPrefs and pictures are kept),
+    /// --offline (the device has no connection).
     /// </summary>
     public static class Program
     {
@@ -22,6 +23,7 @@ namespace Example
             string data = Option(args, "--data") ?? Path.Combine(Directory.GetCurrentDirectory(), "data");
             EngineHost.Reset(Path.GetFullPath(data));
             EngineHost.Platform = platform == "android" ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer;
+            if (Array.IndexOf(args, "--offline") >= 0) EngineHost.Reachability = NetworkReachability.NotReachable;
             EngineHost.Echo = true;
             Scenes.RegisterAll();
             EngineHost.LoadScene("Splash");

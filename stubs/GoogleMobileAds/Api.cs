@@ -4,7 +4,8 @@
 // Every event is raised at once, inside the call. Each step is recorded (EngineHost.Record "ads").
 //
 // Host knobs (public static, reset by HostReset):
-//   MobileAds.Fill          - false: the service has no ads; LoadAd raises OnAdFailedToLoad("No fill").
+//   MobileAds.Fill          - false: the service has no ads; LoadAd raises OnAdFailedToLoad("No fill"),
+//                             as it does while the device is offline.
 //   RewardedAd.WatchToEnd   - false: the player closes a rewarded video early (no OnUserEarnedReward).
 using System;
 
@@ -20,6 +21,8 @@ namespace GoogleMobileAds.Api
         public static bool Fill = true;
 
         static void HostReset() { Fill = true; }
+
+        internal static bool Filled => Fill && UnityEngine.Application.internetReachability != UnityEngine.NetworkReachability.NotReachable;
 
         public static void Initialize(Action<InitializationStatus> initCompleteAction)
         {
@@ -84,7 +87,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (!MobileAds.Fill)
+            if (!MobileAds.Filled)
             {
                 AdEvents.Note("interstitial " + adUnitId + " failed to load: No fill");
                 OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
@@ -129,7 +132,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request)
         {
             if (destroyed) return;
-            if (!MobileAds.Fill)
+            if (!MobileAds.Filled)
             {
                 AdEvents.Note("banner " + adUnitId + " failed to load: No fill");
                 OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
@@ -176,7 +179,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (!MobileAds.Fill)
+            if (!MobileAds.Filled)
             {
                 AdEvents.Note("rewarded " + adUnitId + " failed to load: No fill");
                 OnAdFailedToLoad?.Invoke(this, new AdErrorEventArgs { Message = "No fill" });

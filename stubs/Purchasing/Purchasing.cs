@@ -3,18 +3,6 @@
 // call set UnityPurchasing.NextPurchasePays; restore finds nothing. Every answer comes at once
 // (the listener is called before the call returns).
 //
-// For helper C (InAppsController), the members to use:
-//   var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-//   builder.AddProduct(id, ProductType.Consumable | ProductType.NonConsumable);
-//   UnityPurchasing.Initialize(listener, builder);          // listener : IStoreListener
-//   IStoreListener: OnInitialized(IStoreController, IExtensionProvider), OnInitializeFailed(InitializationFailureReason),
-//                   PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e) (e.purchasedProduct),
-//                   OnPurchaseFailed(Product, PurchaseFailureReason)
-//   controller.products.all / controller.products.WithID(id); product.definition.id, product.metadata.localizedPriceString
-//   controller.InitiatePurchase(product or id)
-//   restore: extensions.GetExtension<IAppleExtensions>().RestoreTransactions(Action<bool>)
-//            (or IGooglePlayStoreExtensions, same method); it answers true and restores nothing.
-//
 // Host knobs (public static on UnityPurchasing, reset by HostReset):
 //   Prices            - product id -> localized price string; an id not in it costs DefaultPrice.
 //   DefaultPrice      - "$0.99".
@@ -60,11 +48,6 @@ namespace UnityEngine.Purchasing
         T GetExtension<T>() where T : IStoreExtension;
     }
 
-    public interface IAppleExtensions : IStoreExtension
-    {
-        void RestoreTransactions(Action<bool> callback);
-    }
-
     public interface IGooglePlayStoreExtensions : IStoreExtension
     {
         void RestoreTransactions(Action<bool> callback);
@@ -81,7 +64,7 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<ProductDefinition> Definitions = new List<ProductDefinition>();
 
-        public static ConfigurationBuilder Instance(IPurchasingModule module, params IPurchasingModule[] more) => new ConfigurationBuilder();
+        public static ConfigurationBuilder Instance(IPurchasingModule module) => new ConfigurationBuilder();
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
@@ -108,10 +91,6 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition, ProductMetadata metadata) { this.definition = definition; this.metadata = metadata; }
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
-        public bool availableToPurchase => true;
-        /// <summary>Set when a purchase of it went through.</summary>
-        public string transactionID { get; internal set; }
-        public bool hasReceipt => transactionID != null;
     }
 
     public class ProductCollection
@@ -135,8 +114,6 @@ namespace UnityEngine.Purchasing
         public static PurchaseFailureReason DeclineReason = PurchaseFailureReason.PaymentDeclined;
         public static bool StoreAvailable = true;
 
-        static int transactions;
-
         static void HostReset()
         {
             Prices = new Dictionary<string, string>();
@@ -144,7 +121,6 @@ namespace UnityEngine.Purchasing
             NextPurchasePays = false;
             DeclineReason = PurchaseFailureReason.PaymentDeclined;
             StoreAvailable = true;
-            transactions = 0;
         }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
@@ -162,7 +138,7 @@ namespace UnityEngine.Purchasing
             listener.OnInitialized(store, store);
         }
 
-        class Store : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayStoreExtensions
+        class Store : IStoreController, IExtensionProvider, IGooglePlayStoreExtensions
         {
             readonly IStoreListener listener;
 
@@ -182,7 +158,6 @@ namespace UnityEngine.Purchasing
                 else if (NextPurchasePays)
                 {
                     NextPurchasePays = false;
-                    product.transactionID = "transaction-" + ++transactions;
                     EngineHost.Record("purchasing", "paid " + product.definition.id);
                     listener.ProcessPurchase(new PurchaseEventArgs(product));
                 }
