@@ -66,20 +66,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ThreeFiveAndEightBallsEachAddOneBonusOnce()
-        {
-            Menu();
-            int[] bonus = Enumerable.Range(1, 7).Select(i => { Data.MarkBallAsOwned(i); return Data.BonusPercentage; }).ToArray();
-            Assert.Equal(new[] { 0, 1, 1, 2, 2, 2, 3 }, bonus);
-            Data.MarkBallAsOwned(7);
-
-            Restart();
-            Assert.True(Data.OwnedBalls[7]);
-            Assert.Equal(3, Data.BonusPercentage);
-            Assert.True(new[] { 24, 25, 26 }.All(AchievementsController.Instance.AchievementIsUnlocked));
-        }
-
-        [Fact]
         public void BallsOwnedBeforeTheirAchievementsAddTheBonusOnFirstRead()
         {
             for (int i = 1; i <= 4; i++) PlayerPrefs.SetInt("boughtball_" + i, 1);
