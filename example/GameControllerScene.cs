@@ -3,7 +3,6 @@ using Telrolin.ArcadeMachine.Game;
 using Telrolin.ArcadeMachine.Game.Colliders;
 using Telrolin.Game.Utils;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Example
@@ -67,8 +66,8 @@ namespace Example
                 g.MainHandlerRenderer = handler;
                 g.MainGroundRenderer = ground;
                 g.BackOfHandlerRenderer = handlerBack;
-                g.BasketBallMachineSkins = Materials("machine_", 4);
-                g.BasketBallHandlerSkins = Materials("handler_", 4);
+                g.BasketBallMachineSkins = SceneKit.Materials("machine_", 4);
+                g.BasketBallHandlerSkins = SceneKit.Materials("handler_", 4);
                 g.BallsSizes = (float[])GameScene.BallSizes.Clone();
                 g.ExtraScaleForBall = 2f;
                 g.NormalBasket = normalBasket;
@@ -146,14 +145,10 @@ namespace Example
             SceneKit.Add<IPhoneXScaleHelper>(canvas, h => h.UICanvas = scaler);
             GameObject score = SceneKit.Ui("ScoreController", canvas.transform);
             Text scoreLabel = SceneKit.MakeText("ScoreLabel", score.transform, "0");
-            SceneKit.Add<ScoreController>(score, s => GameScene.Field(s, "_ScoreLabel", scoreLabel));
+            SceneKit.Add<ScoreController>(score, s => SceneKit.SetField(s, "_ScoreLabel", scoreLabel));
             GameObject time = SceneKit.Ui("TimeController", canvas.transform);
             Text timeLabel = SceneKit.MakeText("TimeLabel", time.transform, "0");
-            SceneKit.Add<TimeController>(time, t =>
-            {
-                GameScene.Field(t, "_TimeLabel", timeLabel);
-                t.OnTimeEclipsedEvent = new UnityEvent();
-            });
+            SceneKit.Add<TimeController>(time, t => SceneKit.SetField(t, "_TimeLabel", timeLabel));
         }
 
         /// <summary>An ActionTrigger collider: a trigger box for enter/exit, a solid one for collisions.</summary>
@@ -203,13 +198,6 @@ namespace Example
             GameObject shadow = SceneKit.Make("Shadow", ball.transform);
             SceneKit.Add<MeshRenderer>(shadow, r => r.material = SceneKit.MaterialNamed("shadow"));
             return ball;
-        }
-
-        static Material[] Materials(string prefix, int count)
-        {
-            var materials = new Material[count];
-            for (int i = 0; i < count; i++) materials[i] = SceneKit.MaterialNamed(prefix + i);
-            return materials;
         }
     }
 }

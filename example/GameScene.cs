@@ -123,7 +123,7 @@ namespace Example
                 b.m_objsSound = SceneKit.Clip("bonus");
                 b.m_textStyle = new GUIStyle();
             });
-            SceneKit.Add<DifferentResolutionY>(bonusBar, d => Field(d, "bgui", bonus));
+            SceneKit.Add<DifferentResolutionY>(bonusBar, d => SceneKit.SetField(d, "bgui", bonus));
 
             GameObject cameraObject = SceneKit.MakeCamera(new Vector3(-0.06f, 9, 65.20628f));
             cameraObject.GetComponent<Camera>().fieldOfView = 68;
@@ -152,16 +152,8 @@ namespace Example
                 m.passScore = new[] { 10, 15, 20, 25 };
                 m.timer = new[] { 40f, 35f, 30f, 25f };
                 m.friendsRendererObject = friends;
-                m.basketBallMachineSkins = new[]
-                {
-                    SceneKit.MaterialNamed("machine_0"), SceneKit.MaterialNamed("machine_1"),
-                    SceneKit.MaterialNamed("machine_2"), SceneKit.MaterialNamed("machine_3")
-                };
-                m.basketBallHandlerSkins = new[]
-                {
-                    SceneKit.MaterialNamed("handler_0"), SceneKit.MaterialNamed("handler_1"),
-                    SceneKit.MaterialNamed("handler_2"), SceneKit.MaterialNamed("handler_3")
-                };
+                m.basketBallMachineSkins = SceneKit.Materials("machine_", 4);
+                m.basketBallHandlerSkins = SceneKit.Materials("handler_", 4);
                 m.fireworksEmitter = fireworksEmitter;
                 m.gameOveriPhone5Material = SceneKit.Texture("gameover_iphone5");
                 m.BonusBar = bonusBar;
@@ -249,10 +241,5 @@ namespace Example
             sounds[27] = SceneKit.Clip("explode");
             return sounds;
         }
-
-        /// <summary>Sets a private serialized field, as the inspector would.</summary>
-        internal static void Field(object target, string field, object value) =>
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
-                .SetValue(target, value);
     }
 }

@@ -51,7 +51,7 @@ namespace Example
                 BannerID = "ca-app-pub-3940256099942544/2934735716",
                 RewardedID = "ca-app-pub-3940256099942544/1712485313",
             };
-            UiBuilder.SetField(ads, "AdsData", adsData);
+            SceneKit.SetField(ads, "AdsData", adsData);
             ads.DebugTestSuit = true;
 
             SceneKit.Add<AppData>(SceneKit.Make("AppData"));

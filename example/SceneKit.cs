@@ -64,6 +64,10 @@ namespace Example
             return c;
         }
 
+        /// <summary>Sets a private serialized field, as the inspector would.</summary>
+        public static void SetField(object target, string name, object value) =>
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+
         /// <summary>"Main Camera", tagged MainCamera, with its Camera.</summary>
         public static GameObject MakeCamera(Vector3 position)
         {
@@ -118,14 +122,15 @@ namespace Example
             return s;
         }
 
-        public static Sprite[] Blanks(string prefix, int count)
-        {
-            var sprites = new Sprite[count];
-            for (int i = 0; i < count; i++) sprites[i] = Blank(prefix + i);
-            return sprites;
-        }
-
         public static Material MaterialNamed(string name) => new Material { name = name };
+
+        /// <summary>Materials named prefix0, prefix1, ...</summary>
+        public static Material[] Materials(string prefix, int count)
+        {
+            var materials = new Material[count];
+            for (int i = 0; i < count; i++) materials[i] = MaterialNamed(prefix + i);
+            return materials;
+        }
 
         public static AudioClip Clip(string name) => new AudioClip { name = name };
     }

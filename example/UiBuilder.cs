@@ -16,8 +16,6 @@
 //                challenge pause: ButtonChallengeResume, ButtonChallengeRestart, ButtonChallengeExit;
 //                game over: ButtonGameOverLeaderboard, ButtonGameOverShare, ButtonGameOverAddPoints,
 //                  ButtonGameOverStore, ButtonGameOverRestart, ButtonGameOverClose
-using System;
-using System.Reflection;
 using Telrolin.ArcadeMachine.UI;
 using Telrolin.ArcadeMachine.Utils;
 using UnityEngine;
@@ -173,11 +171,11 @@ namespace Example
             tab.LabelPoints = SceneKit.MakeText("LabelPoints", g.transform);
             SceneKit.MakeButton("ButtonAddCoins", g.transform, tab.ButtonAddCoins);
 
-            SetField(tab, "_BallsList", StoreItems("Ball", 11, g.transform, tab.ButtonBuyBall));
-            SetField(tab, "_ModesList", StoreItems("Mode", 4, g.transform, tab.ButtonBuyMode));
-            SetField(tab, "_WallpapersList", StoreItems("Wallpaper", 4, g.transform, tab.ButtonBuyWallpaper));
-            SetField(tab, "_ThemesList", StoreItems("Theme", 4, g.transform, tab.ButtonBuyTheme));
-            SetField(tab, "_BasketsList", StoreItems("Basket", 2, g.transform, tab.ButtonBuyBasket));
+            SceneKit.SetField(tab, "_BallsList", StoreItems("Ball", 11, g.transform, tab.ButtonBuyBall));
+            SceneKit.SetField(tab, "_ModesList", StoreItems("Mode", 4, g.transform, tab.ButtonBuyMode));
+            SceneKit.SetField(tab, "_WallpapersList", StoreItems("Wallpaper", 4, g.transform, tab.ButtonBuyWallpaper));
+            SceneKit.SetField(tab, "_ThemesList", StoreItems("Theme", 4, g.transform, tab.ButtonBuyTheme));
+            SceneKit.SetField(tab, "_BasketsList", StoreItems("Basket", 2, g.transform, tab.ButtonBuyBasket));
 
             tab.buttonRemoveAds = SceneKit.MakeButton("ButtonRemoveAds", g.transform, tab.BuyRemoveAds);
             tab.labelRemoveAdsPrice = SceneKit.MakeText("Price_RemoveAds", tab.buttonRemoveAds.transform);
@@ -325,9 +323,5 @@ namespace Example
             SceneKit.MakeButton("ButtonDialogOk", g.transform, dialog.ButtonFirst);
             return dialog;
         }
-
-        /// <summary>A private serialized field, as the inspector sets it.</summary>
-        internal static void SetField(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }
 }
