@@ -513,20 +513,14 @@ namespace Tests
         [Fact]
         public void TimeControllerCountsDownToItsEventAndScoreControllerShowsItsScore()
         {
-            Menu();
-            Load("GameController");
-            EngineHost.Step();
-            var time = Find<TimeController>("TimeController");
-            int fired = 0;
-            time.OnTimeEclipsedEvent.AddListener(() => fired++);
-            time.StartCountdown(2);
+            int[] fired = StartCountdown(2);
             Assert.Equal("2", Find<UnityEngine.UI.Text>("TimeLabel").text);
             EngineHost.Wait(0.6f);
             Assert.Equal("1", Find<UnityEngine.UI.Text>("TimeLabel").text);
-            Assert.Equal(0, fired);
+            Assert.Equal(0, fired[0]);
             EngineHost.Wait(0.6f);
             Assert.Equal("0", Find<UnityEngine.UI.Text>("TimeLabel").text);
-            Assert.Equal(1, fired);
+            Assert.Equal(1, fired[0]);
             Find<ScoreController>("ScoreController").Score = 12;
             Assert.Equal("12", Find<UnityEngine.UI.Text>("ScoreLabel").text);
         }
@@ -534,19 +528,26 @@ namespace Tests
         [Fact]
         public void TimeControllerStartedAtZeroFiresItsEventOnceAtTheNextFrame()
         {
+            int[] fired = StartCountdown(0);
+            Assert.Equal(0, fired[0]);
+            EngineHost.Step(2);
+            Assert.Equal(1, fired[0]);
+            EngineHost.Wait(2f);
+            Assert.Equal(1, fired[0]);
+            Assert.Equal("0", Find<UnityEngine.UI.Text>("TimeLabel").text);
+        }
+
+        /// <summary>Starts the GameController scene's TimeController at seconds; fired[0] counts its events.</summary>
+        static int[] StartCountdown(int seconds)
+        {
             Menu();
             Load("GameController");
             EngineHost.Step();
             var time = Find<TimeController>("TimeController");
-            int fired = 0;
-            time.OnTimeEclipsedEvent.AddListener(() => fired++);
-            time.StartCountdown(0);
-            Assert.Equal(0, fired);
-            EngineHost.Step(2);
-            Assert.Equal(1, fired);
-            EngineHost.Wait(2f);
-            Assert.Equal(1, fired);
-            Assert.Equal("0", Find<UnityEngine.UI.Text>("TimeLabel").text);
+            var fired = new int[1];
+            time.OnTimeEclipsedEvent.AddListener(() => fired[0]++);
+            time.StartCountdown(seconds);
+            return fired;
         }
     }
 }
