@@ -5,7 +5,6 @@
 //
 // Host knobs (public static, reset by HostReset):
 //   Social.SignInSucceeds  - false makes Authenticate answer false (the service refuses sign-in).
-//   Social.LocalUserId, Social.LocalUserName - the local player once signed in ("local", "Player").
 //   Social.HostAddScore(board, userId, userName, value) - another player's score on a board.
 using System;
 using System.Collections.Generic;
@@ -17,8 +16,8 @@ namespace UnityEngine
     public static class Social
     {
         public static bool SignInSucceeds = true;
-        public static string LocalUserId = "local";
-        public static string LocalUserName = "Player";
+        /// <summary>The one local player, once signed in.</summary>
+        const string LocalUserId = "local", LocalUserName = "Player";
 
         static LocalUser user = new LocalUser();
         // board id -> user id -> best value
@@ -29,8 +28,6 @@ namespace UnityEngine
         static void HostReset()
         {
             SignInSucceeds = true;
-            LocalUserId = "local";
-            LocalUserName = "Player";
             user = new LocalUser();
             boards.Clear();
             names.Clear();
