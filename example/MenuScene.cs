@@ -1,4 +1,4 @@
-// The scene "Menu_2" (build index 1): the main menu with the store, highscore, dialogs, ads, game
+// The scene "Menu_2" (build index 1): the main menu with the store, highscore, dialogs, game
 // service, house ad and the social plugin's handler.
 //
 // Buttons (names for the host's `click NAME`):
@@ -12,7 +12,6 @@
 //              ButtonHighscoreStore, ButtonHighscoreClose
 //   offer wall: ButtonOfferPoints, ButtonOfferLike, ButtonOfferClose; dialog: ButtonDialogOk
 //   house ad: ButtonHouseAdPlay, ButtonHouseAdClose
-//   IMGUI: "Open Test Suit" (AdsManager's debug button)
 using RalvoTo.Games.HouseAd;
 using Telrolin.ArcadeMachine;
 using Telrolin.ArcadeMachine.UI;
@@ -32,27 +31,6 @@ namespace Example
             music.clip = SceneKit.Clip("menu_music");
             music.loop = true;
             music.volume = 0.7f;
-
-            // The ad manager wakes before AppData, which destroys it when ads are removed.
-            AdsManager ads = SceneKit.Add<AdsManager>(SceneKit.Make("AdsManager"));
-            AdsData adsData = ScriptableObject.CreateInstance<AdsData>();
-            adsData.name = "AdsData";
-            adsData.Android = new AdsData.PlatformSpecific
-            {
-                AppID = "ca-app-pub-3940256099942544~3347511713",
-                InterstialID = "ca-app-pub-3940256099942544/1033173712",
-                BannerID = "ca-app-pub-3940256099942544/6300978111",
-                RewardedID = "ca-app-pub-3940256099942544/5224354917",
-            };
-            adsData.IOS = new AdsData.PlatformSpecific
-            {
-                AppID = "ca-app-pub-3940256099942544~1458002511",
-                InterstialID = "ca-app-pub-3940256099942544/4411468910",
-                BannerID = "ca-app-pub-3940256099942544/2934735716",
-                RewardedID = "ca-app-pub-3940256099942544/1712485313",
-            };
-            SceneKit.SetField(ads, "AdsData", adsData);
-            ads.DebugTestSuit = true;
 
             SceneKit.Add<AppData>(SceneKit.Make("AppData"));
 

@@ -28,6 +28,13 @@ namespace Tests
 
         protected static void Load(string scene) => EngineHost.LoadScene(scene);
 
+        /// <summary>The program's start: the splash, with the ad manager, until the menu is loaded.</summary>
+        protected static void LoadMenu()
+        {
+            Load("Splash");
+            while (EngineHost.ActiveScene != "Menu_2") EngineHost.Step();
+        }
+
         protected static T Find<T>(string name) where T : Component => Program.Find(name).GetComponent<T>();
 
         public virtual void Dispose()

@@ -19,7 +19,7 @@ namespace Tests
         /// <summary>The menu first (AppData's promo needs it), then the scene.</summary>
         static void Menu(Action setup = null)
         {
-            Load("Menu_2");
+            LoadMenu();
             EngineHost.Wait(1.5f);
             setup?.Invoke();
         }
@@ -417,6 +417,20 @@ namespace Tests
             Assert.Contains(EngineHost.Records, r => r.StartsWith("ads: interstitial") && r.Contains(" open"));
             Assert.Equal("Menu_2", EngineHost.ActiveScene);
             Assert.Equal(0, Data.Score);
+        }
+
+        [Fact]
+        public void EscapeResumesFromTheChallengePause()
+        {
+            Play(() => Data.IsChallenge = true);
+            Do("click ButtonPause");
+            EngineHost.Wait(0.5f);
+            Do("key Escape");
+            EngineHost.Wait(1f);
+            Assert.False(Shown("ChallengePausePanel"));
+            string time = Lcd("timeText");
+            EngineHost.Wait(1.5f);
+            Assert.NotEqual(time, Lcd("timeText"));
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace Tests
     {
         public MenuTests()
         {
-            Load("Menu_2");
+            LoadMenu();
             Do("wait 0.5");
         }
 
@@ -108,6 +108,10 @@ namespace Tests
             Do("click ButtonCloseStore", "wait 0.5");
             Assert.False(Active("StorePanelRoot"));
             Assert.True(Find<HighscoreController>("HighscorePanel").IsActivated);
+            Do("click ButtonHighscoreClose", "wait 0.5");
+            Assert.False(Active("HighscorePanelRoot") || Active("StorePanelRoot"));
+            Do("key Escape");
+            Assert.True(EngineHost.QuitRequested);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace Tests
 
         static void Menu()
         {
-            Load("Menu_2");
+            LoadMenu();
             EngineHost.Wait(1.1f);
         }
 

@@ -13,7 +13,7 @@ namespace Tests
     {
         static void Open(string scene)
         {
-            Load("Menu_2");
+            LoadMenu();
             EngineHost.Wait(1.5f);
             if (scene != "Menu_2") Load(scene);
             EngineHost.Step(2);

@@ -25,7 +25,7 @@ namespace Tests
         /// <summary>The menu, past AppData's promo (1 s).</summary>
         static void Menu()
         {
-            Load("Menu_2");
+            LoadMenu();
             EngineHost.Wait(1.1f);
         }
 
@@ -38,7 +38,7 @@ namespace Tests
         /// <summary>The menu, with the offers handed over by the server just after the house ad started.</summary>
         static void MenuWithOffers(string offers = Bowling, string percentage = "1.0")
         {
-            Load("Menu_2");
+            LoadMenu();
             EngineHost.Step();
             Offers(offers, percentage);
         }
@@ -108,6 +108,7 @@ namespace Tests
             PlayerPrefs.SetInt("remadused", 1);
             MenuWithOffers();
             Do("wait 2", "click ButtonHighscore", "wait 3", "click ButtonHighscoreClose", "wait 1");
+            Do("load Game_2", "wait 8", "click ButtonPause", "wait 0.5", "click ButtonExit", "wait 2");
             Do("click ButtonStore", "wait 1", "click ButtonTabPoints", "wait 1", "click ButtonWatchVideo");
 
             Assert.False(Recorded("shown"));
@@ -268,7 +269,7 @@ namespace Tests
         {
             Social.HostAddScore(Board, "u2", "Bo", 300);
             Social.HostAddScore(Board, "u1", "Ann", 500);
-            Load("Menu_2");
+            LoadMenu();
             EngineHost.Wait(1.9f);
             Assert.False(Recorded("social: signed in"));
             EngineHost.Wait(0.2f);

@@ -18,7 +18,7 @@ namespace Tests
         /// <summary>The menu with the player's points, then the store on its Store tab.</summary>
         static void OpenStore(int points = 0)
         {
-            Load("Menu_2");
+            LoadMenu();
             Do("wait 0.5");
             AppData.Instance.Points = points;
             Do("click ButtonStore", "wait 0.5");
@@ -164,7 +164,7 @@ namespace Tests
             UnityPurchasing.Prices["inapp_7_tennis"] = "1,99 €";
             UnityPurchasing.Prices["inapp_11_removeads"] = "2,99 €";
             UnityPurchasing.Prices["inapp_3"] = "4,99 €";
-            Load("Menu_2");
+            LoadMenu();
             Do("wait 0.5");
             Assert.DoesNotContain(EngineHost.Records, r => r.StartsWith("purchasing:"));
             Do("click ButtonStore", "wait 0.5");

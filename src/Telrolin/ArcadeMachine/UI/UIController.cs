@@ -120,7 +120,7 @@ namespace Telrolin.ArcadeMachine.UI
                 // Pause and resume toggle only while neither game over nor the store is showing.
                 if (!Panels[4].isActiveAndEnabled && !Panels[1].isActiveAndEnabled)
                 {
-                    if (Panels[3].isActiveAndEnabled)
+                    if (Panels[SingletonInstance<AppData>.Instance.IsChallenge ? 5 : 3].isActiveAndEnabled)
                     {
                         ButtonResumeGame();
                     }
@@ -203,7 +203,7 @@ namespace Telrolin.ArcadeMachine.UI
         }
         /// <summary>
         /// Back from the first panel quits the app. Otherwise it hides the current panel and
-        /// reopens the previous one, then swaps the two references.
+        /// reopens the previous one, which becomes current; the first panel becomes the previous one.
         /// </summary>
         IEnumerator ActionBackRoutine()
         {
@@ -238,10 +238,9 @@ namespace Telrolin.ArcadeMachine.UI
                     }
                 }
 
-                var tempCurrent = _currentPanel;
                 _currentPanel = _previousPanel;
                 // if previous equals to first panel, keep it as null
-                _previousPanel = (_currentPanel == Panels[0] || _currentPanel == Panels[4]) ? null : tempCurrent;
+                _previousPanel = (_currentPanel == Panels[0] || _currentPanel == Panels[4]) ? null : (IsIngame ? Panels[4] : Panels[0]);
                 if (_currentPanel != null && _currentPanel != Panels[0])
                 {
                     _currentPanel.transform.parent.SetAsLastSibling();
