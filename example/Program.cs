@@ -70,7 +70,7 @@ namespace Example
                     else EngineHost.MouseUp(Number(w[2]), Number(w[3]));
                     break;
                 case "touch":
-                    EngineHost.Touch(Enum.Parse<TouchPhase>(w[1], true), Number(w[2]), Number(w[3]));
+                    EngineHost.Touch(Enum.Parse<TouchPhase>(w[1], true), Number(w[2]), Number(w[3]), w.Length > 4 ? (int)Number(w[4]) : 0);
                     break;
                 case "enter":
                 case "exit":

@@ -84,13 +84,17 @@ public class AdsManager : MonoBehaviour {
     
 
     /// <summary>
-    /// Builds a fresh InterstitialAd each time; after a close the next one is requested, so one is
-    /// usually loading or ready.
+    /// Builds a fresh InterstitialAd each time, destroying the one before; after a close the next
+    /// one is requested, so one is usually loading or ready.
     /// </summary>
     public void RequestInterstitial()
     {
         string adUnitId = credentials.InterstialID;
 
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+        }
         interstitial = new InterstitialAd(adUnitId);
 
         // Called when an ad request has successfully loaded.

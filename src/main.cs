@@ -786,8 +786,11 @@ public class main : MonoBehaviour
 
         // This pulls nullCollider back by the 15 units Handler pushed it forward for levels after
         // the first.
-        BoxCollider collider = (BoxCollider)GameObject.Find("nullCollider").GetComponent<Collider>();
-        collider.transform.localPosition = new Vector3(collider.transform.localPosition.x, collider.transform.localPosition.y, collider.transform.localPosition.z - 15.0f);
+        if (level != 1)
+        {
+            BoxCollider collider = (BoxCollider)GameObject.Find("nullCollider").GetComponent<Collider>();
+            collider.transform.localPosition = new Vector3(collider.transform.localPosition.x, collider.transform.localPosition.y, collider.transform.localPosition.z - 15.0f);
+        }
         float a = -8.93706f;
         while (a >= -28.09093f)
         {
@@ -1310,12 +1313,11 @@ public class main : MonoBehaviour
             }
             if (Input.GetTouch(i).phase == TouchPhase.Ended)
             {
-                // A release that has not moved up since the stored position counts as a drop, not
-                // a throw. This compares against mouseLastPosition, which only the desktop path
-                // and Start set.
-                if (Input.GetTouch(i).position.y - mouseLastPosition.y <= 1 && balls[i] != null)
+                // A release that has not moved up since the touch began counts as a drop, not
+                // a throw.
+                if (Input.GetTouch(i).position.y - firstPositionsArray[i].y <= 1 && balls[i] != null)
                 {
-                    if (!pickTimeHasPassed)
+                    if (pickTimeHasPassed)
                     {
                         currentBallForDropAfterTime = balls[i].gameObject;
                         currentBallForDropAfterTime.gameObject.GetComponent<Rigidbody>().WakeUp();
@@ -1339,11 +1341,10 @@ public class main : MonoBehaviour
                         balls[i].gameObject.GetComponent<Ball>().ShootedInTimer = false;
                     }
                     balls[i].gameObject.GetComponent<Ball>().Thrown = true;
-                    // The release point is taken from touch index touchCount - i - 1, not from
-                    // touch i, so with several fingers the mirrored touch supplies the aim.
+                    // The release point is that of touch i, the finger letting go.
                     BallShoot(
                         balls[i].gameObject,
-                        Input.GetTouch(Input.touchCount - i - 1).position,
+                        Input.GetTouch(i).position,
                         speed,
                         i
                         );
@@ -1568,8 +1569,8 @@ public class main : MonoBehaviour
                             distance - ballPickDepth),
                             Time.deltaTime * gameSpeed * followTime);
 
-                        // Only x is recorded, and always from the mouse, even on phone.
-                        lastPositionsArray[i].x = Input.mousePosition.x;
+                        // Only x is recorded: from touch i on phone, from the mouse on desktop.
+                        lastPositionsArray[i].x = platform == "phone" ? Input.GetTouch(i).position.x : Input.mousePosition.x;
 
 
                     }

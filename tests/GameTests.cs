@@ -135,6 +135,14 @@ namespace Tests
             Assert.Equal(1000f / 1920 * 145, new Vector2(v.x, v.y).magnitude, 2);
             Assert.Equal(32f, v.z);
             Assert.False(BallAt(2).Thrown);
+
+            // A second finger lets go while the first still holds a ball.
+            Vector3 p2 = Camera.main.WorldToScreenPoint(Program.Find("ball#2").transform.position);
+            Vector3 p3 = Camera.main.WorldToScreenPoint(Program.Find("ball#3").transform.position);
+            Do($"touch began {(int)p2.x} {(int)p2.y} 0", $"touch began {(int)p3.x} {(int)p3.y} 1", $"touch moved {(int)p3.x} {(int)p3.y + 60} 1", "touch ended 540 1000 1");
+            v = Find<Rigidbody>("ball#3").velocity;
+            Assert.True(BallAt(3).Thrown);
+            Assert.Equal(1000f / 1920 * 145, new Vector2(v.x, v.y).magnitude, 2);
         }
 
         // ---- job 5: scoring ----
@@ -287,11 +295,13 @@ namespace Tests
         public void TenBasketsPassLevelOneAndLevelTwoScoresDouble()
         {
             Play();
+            float z = Program.Find("nullCollider").transform.localPosition.z;
             Baskets(10);
             WaitFor(LevelOver);
             Assert.Equal("  LEVEL 2", Lcd("levelText"));
             Assert.Equal(2, Game.level);
             EngineHost.Wait(6f);
+            Assert.Equal(z + 15, Program.Find("nullCollider").transform.localPosition.z, 2);
             Assert.InRange(Seconds(Lcd("timeText")), 32, 35);
             Baskets(1);
             Assert.Equal(12, Data.Score);
@@ -434,6 +444,19 @@ namespace Tests
         }
 
         [Fact]
+        public void StoreOpenedInGameBeforeGameOverClosesWithBack()
+        {
+            Play();
+            Telrolin.ArcadeMachine.UI.UIController.instance.ActionStoreCalled(0);
+            EngineHost.Wait(0.5f);
+            Assert.True(Shown("StorePanel"));
+            Do("key Escape", "wait 0.5");
+            Assert.False(Shown("StorePanel"));
+            Do("key Escape", "wait 0.5");
+            Assert.True(Shown("PausePanel"));
+        }
+
+        [Fact]
         public void InSceneButtonsResumeRestartAndExit()
         {
             Play();
@@ -462,10 +485,11 @@ namespace Tests
             Load("GameController");
             EngineHost.Wait(1f);
             string[] contacts = { "hit LeftCollider ball#1", "hit MachineBackCollider ball#1", "enter DropCollider ball#1" };
+            Find<Rigidbody>("ball#1").velocity = new Vector3(0, -60, 0);
             Do(contacts);
             Assert.True(Heard("AudioController plays ball_bounce at volume 1"));
             Assert.True(Heard("AudioController plays machine_bounce at volume 1"));
-            Assert.True(Heard("AudioController plays drop at volume 1"));
+            Assert.True(Heard("AudioController plays drop at volume 0.6"));
             Data.SoundIsOn = false;
             EngineHost.Records.Clear();
             Do(contacts);

@@ -248,6 +248,10 @@ namespace Tests
             byte[] png = File.ReadAllBytes(Path.Combine(DataPath, "shareimage.png"));
             int Int(int at) => (png[at] << 24) | (png[at + 1] << 16) | (png[at + 2] << 8) | png[at + 3];
             Assert.Equal((1152, 2048), (Int(16), Int(20)));
+            EngineHost.SetScreen(1080, 2340);
+            SingletonInstance<ScreenCapture>.Instance.CaptureScaled();
+            png = File.ReadAllBytes(Path.Combine(DataPath, "shareimage.png"));
+            Assert.Equal((1080, 1920), (Int(16), Int(20)));
         }
 
         [Theory]

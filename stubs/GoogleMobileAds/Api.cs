@@ -107,6 +107,13 @@ namespace GoogleMobileAds.Api
             AdEvents.Note("interstitial " + adUnitId + " closed");
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Ends the ad: it shows no more.</summary>
+        public void Destroy()
+        {
+            loaded = false;
+            AdEvents.Note("interstitial " + adUnitId + " destroyed");
+        }
     }
 
     public class BannerView

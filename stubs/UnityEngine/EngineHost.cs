@@ -112,11 +112,15 @@ namespace UnityEngine
             Input._up = up;
         }
 
-        public static void Touch(TouchPhase phase, float x, float y)
+        /// <summary>Finger N (its touch index, 0 for the first) at pixel x y; a finger beyond the last one begins a new touch.</summary>
+        public static void Touch(TouchPhase phase, float x, float y, int finger = 0)
         {
             var position = new Vector2(x, y);
-            Vector2 delta = Input._touch.HasValue && phase != TouchPhase.Began ? position - Input._touch.Value.position : Vector2.zero;
-            Input._touch = new Touch { position = position, deltaPosition = delta, phase = phase };
+            bool known = finger < Input._touches.Count;
+            Vector2 delta = known && phase != TouchPhase.Began ? position - Input._touches[finger].position : Vector2.zero;
+            var touch = new Touch { position = position, deltaPosition = delta, phase = phase };
+            if (known) Input._touches[finger] = touch;
+            else Input._touches.Add(touch);
         }
 
         public static void PressKey(KeyCode key) => Input._keys.Add(key);

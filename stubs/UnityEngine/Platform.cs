@@ -89,7 +89,8 @@ namespace UnityEngine
     {
         internal static Vector3 _mouse;
         internal static bool _held, _down, _up;
-        internal static Touch? _touch;
+        /// <summary>The fingers on the screen, by touch index.</summary>
+        internal static readonly List<Touch> _touches = new List<Touch>();
         internal static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition => _mouse;
@@ -97,12 +98,12 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && _held;
         public static bool GetMouseButtonUp(int button) => button == 0 && _up;
         public static bool GetKeyDown(KeyCode key) => _keys.Contains(key);
-        public static int touchCount => _touch.HasValue ? 1 : 0;
+        public static int touchCount => _touches.Count;
 
         public static Touch GetTouch(int index)
         {
-            if (index != 0 || !_touch.HasValue) throw new ArgumentException("Index out of bounds.");
-            return _touch.Value;
+            if (index < 0 || index >= _touches.Count) throw new ArgumentException("Index out of bounds.");
+            return _touches[index];
         }
 
         /// <summary>Clears the edges of this frame: a held button or finger stays down until released.</summary>
@@ -110,19 +111,15 @@ namespace UnityEngine
         {
             _down = _up = false;
             _keys.Clear();
-            if (_touch.HasValue)
-            {
-                Touch t = _touch.Value;
-                if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) _touch = null;
-                else _touch = new Touch { position = t.position, phase = TouchPhase.Stationary };
-            }
+            _touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
+            for (int i = 0; i < _touches.Count; i++) _touches[i] = new Touch { position = _touches[i].position, phase = TouchPhase.Stationary };
         }
 
         static void HostReset()
         {
             _mouse = Vector3.zero;
             _held = _down = _up = false;
-            _touch = null;
+            _touches.Clear();
             _keys.Clear();
         }
     }

@@ -43,7 +43,7 @@ namespace Telrolin.ArcadeMachine
             if (!SingletonInstance<AppData>.Instance.SoundIsOn)
                 return;
 
-            _source.PlayOneShot(SoundDrop);
+            _source.PlayOneShot(SoundDrop, v);
         }
 
         public void PlayButtonClick()

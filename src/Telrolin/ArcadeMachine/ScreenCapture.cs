@@ -17,12 +17,15 @@ namespace Telrolin.ArcadeMachine
 		public void CaptureScaled()
 		{
 			// Crops a centred 9:16 portrait strip at full screen height. For example, a screen
-			// 1920 high gives a strip 1080 wide starting at (screen width - 1080) / 2.
-			int width = (int)(Screen.height*9f/16f);
-			Texture2D tex = new Texture2D(width, Screen.height);
-			tex.ReadPixels(new Rect((Screen.width - width)/2, 0, width, Screen.height), 0, 0);
+			// 1920 high gives a strip 1080 wide starting at (screen width - 1080) / 2. A screen
+			// narrower than 9:16 gives a full-width strip, centred in height.
+			int width = Mathf.Min((int)(Screen.height*9f/16f), Screen.width);
+			int height = (int)(width*16f/9f);
+			Texture2D tex = new Texture2D(width, height);
+			tex.ReadPixels(new Rect((Screen.width - width)/2, (Screen.height - height)/2, width, height), 0, 0);
 			tex.Apply();
 			byte[] bytes = tex.EncodeToPNG();
+			Destroy(tex);
             var path = Application.persistentDataPath + "/shareimage.png";
             Debug.Log(path);
 			File.WriteAllBytes(path, bytes);

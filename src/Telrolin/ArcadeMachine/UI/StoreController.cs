@@ -264,8 +264,6 @@ namespace Telrolin.ArcadeMachine.UI
 		public void ButtonRestore()
 		{
 			SingletonInstance<AudioController>.Instance.PlayButtonClick();
-
-			SingletonInstance<AudioController>.Instance.PlayButtonClick();
 			if (SingletonInstance<InAppsController>.Instance.StoreIsInitialized)
 			{
 				SingletonInstance<InAppsController>.Instance.RestoreProducts();

@@ -228,8 +228,9 @@ namespace Telrolin.ArcadeMachine.UI
                 }
 
                 _currentPanel.transform.parent.gameObject.SetActive(false);
-                // The first panel in the menu, or game over in game, is not reopened here.
-                if ((!IsIngame && _previousPanel != Panels[0]) || (IsIngame && _previousPanel != Panels[4]))
+                // The first panel in the menu, or game over in game, is not reopened here, nor is
+                // a missing one (in game, a panel opened before game over).
+                if (_previousPanel != null && ((!IsIngame && _previousPanel != Panels[0]) || (IsIngame && _previousPanel != Panels[4])))
                 {
                     _previousPanel.transform.parent.gameObject.SetActive(true);
                     while (!_previousPanel.IsActivated)
