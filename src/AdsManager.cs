@@ -60,7 +60,7 @@ public class AdsManager : MonoBehaviour {
         }
     }
 
-    bool flag;
+    bool bannerRequested;
 
     private void OnGUI() {
         if (!DebugTestSuit) {
@@ -224,15 +224,15 @@ public class AdsManager : MonoBehaviour {
     #region Banner ADs
 
     /// <summary>
-    /// The flag lets only the first call create a banner; later calls return at once.
+    /// bannerRequested lets only the first call create a banner; later calls return at once.
     /// </summary>
     public void RequestBanner()
     {
-        if (flag)
+        if (bannerRequested)
         {
             return;
         }
-        flag = true;
+        bannerRequested = true;
         string adUnitId = credentials.BannerID;
 
         bannerView = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Top);

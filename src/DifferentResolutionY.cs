@@ -14,8 +14,8 @@ public class DifferentResolutionY : MonoBehaviour {
 	/// </summary>
 	void Start () {
 		Resolution res = Screen.currentResolution;
-		bool is800x480or1280x720 = ((res.width == 480 && res.height == 800) || (res.width == 720 && res.height == 1280));
-		bool not800x480or1280x720 = ((res.width == 800 && res.height == 480) || (res.width == 1280 && res.height == 720));
-		bgui.m_barRect.y = (is800x480or1280x720 || not800x480or1280x720) ? y800x480or1280x720 : noty800x480or1280x720;
+		bool isPortrait800x480or1280x720 = ((res.width == 480 && res.height == 800) || (res.width == 720 && res.height == 1280));
+		bool isLandscape800x480or1280x720 = ((res.width == 800 && res.height == 480) || (res.width == 1280 && res.height == 720));
+		bgui.m_barRect.y = (isPortrait800x480or1280x720 || isLandscape800x480or1280x720) ? y800x480or1280x720 : noty800x480or1280x720;
 	}
 }

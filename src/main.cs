@@ -704,11 +704,11 @@ public class main : MonoBehaviour
         {
             // The handler swings from -28.09 to -8.94 degrees in 1-degree steps, about 20 steps,
             // each waiting half of a frame's deltaTime.
-            float a = -28.09093f;
-            while (a <= -8.93706f)
+            float angle = -28.09093f;
+            while (angle <= -8.93706f)
             {
                 yield return new WaitForSeconds(Time.deltaTime / 2);
-                handler.transform.localEulerAngles = new Vector3(a, 270, 0);
+                handler.transform.localEulerAngles = new Vector3(angle, 270, 0);
                 // Level 3 turns on the basketSpeed motion and level 4 the basketSpeed2 motion.
                 // They are set inside the loop so they apply only once the handler has started
                 // moving.
@@ -722,7 +722,7 @@ public class main : MonoBehaviour
                     basketMove = false;
                     basketMove2 = true;
                 }
-                a += 1;
+                angle += 1;
             }
             StartCoroutine(ShowLevel());
             StartCoroutine(Timer());
@@ -745,12 +745,12 @@ public class main : MonoBehaviour
         }
         if (!handlerCond)
         {
-            float a = -8.93706f;
-            while (a >= -28.09093f)
+            float angle = -8.93706f;
+            while (angle >= -28.09093f)
             {
                 yield return new WaitForSeconds(Time.deltaTime / 2);
-                handler.transform.localEulerAngles = new Vector3(a, 270, 0);
-                a -= 1;
+                handler.transform.localEulerAngles = new Vector3(angle, 270, 0);
+                angle -= 1;
             }
         }
     }
@@ -777,9 +777,9 @@ public class main : MonoBehaviour
                 timePlus = 0;
                 // The displayed value is truncated. Example: 75.9 shows as 1:15.
                 timeCount = (int)time;
-                int count = timeCount / 60;
-                int count2 = timeCount % 60;
-                timerLCD.text = count.ToString() + ":" + string.Format("{0:00}", count2);
+                int minutes = timeCount / 60;
+                int seconds = timeCount % 60;
+                timerLCD.text = minutes.ToString() + ":" + string.Format("{0:00}", seconds);
                 time -= Time.deltaTime;
             }
         }
@@ -791,12 +791,12 @@ public class main : MonoBehaviour
             BoxCollider collider = (BoxCollider)GameObject.Find("nullCollider").GetComponent<Collider>();
             collider.transform.localPosition = new Vector3(collider.transform.localPosition.x, collider.transform.localPosition.y, collider.transform.localPosition.z - 15.0f);
         }
-        float a = -8.93706f;
-        while (a >= -28.09093f)
+        float angle = -8.93706f;
+        while (angle >= -28.09093f)
         {
             yield return new WaitForSeconds(Time.deltaTime / 2);
-            handler.transform.localEulerAngles = new Vector3(a, 270, 0);
-            a -= 1;
+            handler.transform.localEulerAngles = new Vector3(angle, 270, 0);
+            angle -= 1;
         }
 
 
@@ -876,10 +876,10 @@ public class main : MonoBehaviour
         yield return new WaitForSeconds(0 * gameSpeed);
     }
 
-    public void PlaySound(string obj, GameObject ball, float magnitude)
+    public void PlaySound(string soundName, GameObject ball, float magnitude)
     {
-        AudioSource thisCamera = Camera.main.GetComponent<AudioSource>();
-        thisCamera.volume = sound;
+        AudioSource cameraAudio = Camera.main.GetComponent<AudioSource>();
+        cameraAudio.volume = sound;
 
         if (ball != null)
         {
@@ -889,54 +889,54 @@ public class main : MonoBehaviour
             ball.GetComponent<AudioSource>().loop = false;
         }
 
-        if (obj == "ball")
+        if (soundName == "ball")
         {
-            thisCamera.PlayOneShot(sounds[4]);
+            cameraAudio.PlayOneShot(sounds[4]);
         }
 
-        else if (obj == "highscore")
+        else if (soundName == "highscore")
         {
-            thisCamera.PlayOneShot(sounds[25]);
+            cameraAudio.PlayOneShot(sounds[25]);
         }
 
-        else if (obj == "shoot")
+        else if (soundName == "shoot")
         {
-            thisCamera.PlayOneShot(sounds[12]);
+            cameraAudio.PlayOneShot(sounds[12]);
         }
 
-        else if (obj == "behind")
+        else if (soundName == "behind")
         {
-            thisCamera.PlayOneShot(sounds[20]);
+            cameraAudio.PlayOneShot(sounds[20]);
         }
 
-        else if (obj == "basket")
+        else if (soundName == "basket")
         {
-            thisCamera.PlayOneShot(sounds[14]);
+            cameraAudio.PlayOneShot(sounds[14]);
         }
 
-        else if (obj == "drop")
+        else if (soundName == "drop")
         {
-            thisCamera.PlayOneShot(sounds[5]);
+            cameraAudio.PlayOneShot(sounds[5]);
         }
 
-        else if (obj == "ground")
+        else if (soundName == "ground")
         {
-            thisCamera.PlayOneShot(sounds[21]);
+            cameraAudio.PlayOneShot(sounds[21]);
         }
 
-        else if (obj == "menu")
+        else if (soundName == "menu")
         {
-            thisCamera.PlayOneShot(sounds[23]);
+            cameraAudio.PlayOneShot(sounds[23]);
         }
 
-        else if (obj == "horn")
+        else if (soundName == "horn")
         {
-            thisCamera.PlayOneShot(sounds[26]);
+            cameraAudio.PlayOneShot(sounds[26]);
         }
 
-        else if (obj == "explode")
+        else if (soundName == "explode")
         {
-            thisCamera.PlayOneShot(sounds[27]);
+            cameraAudio.PlayOneShot(sounds[27]);
         }
     }
 
@@ -1509,7 +1509,7 @@ public class main : MonoBehaviour
         }
     }
 
-    void resizeBallCollider(GameObject ball, bool flag)
+    void resizeBallCollider(GameObject ball, bool grow)
     {
         // Balls with extra scale use a CapsuleCollider; growing and shrinking multiply and divide
         // by the same 1.7. Sphere balls store the old radius first and restore it exactly.
@@ -1518,12 +1518,12 @@ public class main : MonoBehaviour
             var collider = (CapsuleCollider)ball.GetComponent<Rigidbody>().GetComponent<Collider>();
             // Casting to CapsuleCollider throws if the ball's collider is another type; the same
             // happens with SphereCollider below.
-            collider.radius = flag ? collider.radius * ballResizerDelta : collider.radius / ballResizerDelta;
+            collider.radius = grow ? collider.radius * ballResizerDelta : collider.radius / ballResizerDelta;
         }
         else
         {
             var collider = (SphereCollider)ball.GetComponent<Rigidbody>().GetComponent<Collider>();
-            if (flag)
+            if (grow)
             {
                 ball.GetComponent<Ball>().PrevColliderRadius = collider.radius;
                 collider.radius *= ballResizerDelta;
@@ -1542,14 +1542,14 @@ public class main : MonoBehaviour
             balls[i].GetComponent<Rigidbody>().Sleep();
             balls[i].GetComponent<Rigidbody>().useGravity = false;
 
-            float superInt = 0.0f;
+            float dragHeight = 0.0f;
 
             if (platform == "phone")
             {
                 ray = Camera.main.ScreenPointToRay(new Vector3(Input.GetTouch(i).position.x, Input.GetTouch(i).position.y, 0));
                 // On phone, dragging 130 pixels or more above the first touch stops the ball from
-                // following the finger. On desktop superInt stays 0, so the ball always follows.
-                superInt = Input.GetTouch(i).position.y - firstPositionsArray[i].y;
+                // following the finger. On desktop dragHeight stays 0, so the ball always follows.
+                dragHeight = Input.GetTouch(i).position.y - firstPositionsArray[i].y;
             }
             if (platform == "desktop")
             {
@@ -1560,7 +1560,7 @@ public class main : MonoBehaviour
             {
                 if (hit.collider.name == "ball" || hit.collider.name == "thrown")
                 {
-                    if (superInt < shootConstY)
+                    if (dragHeight < shootConstY)
                     {
                         balls[i].transform.position = Vector3.Lerp(
                             balls[i].transform.position,

@@ -151,13 +151,12 @@ namespace Telrolin.ArcadeMachine.Game
 			Transform net = GameObject.Find("Net").transform;
 			if (net.gameObject.activeSelf)
 			{
-				// This local array shadows the _balls field. Balls must already carry the "ball"
-				// tag, or the cloth will not collide with them.
-				GameObject[] _balls = GameObject.FindGameObjectsWithTag("ball");
-				ClothSphereColliderPair[] colliders = new ClothSphereColliderPair[_balls.Length];
-				for (var i = 0; i < _balls.Length; i++)
+				// Balls must already carry the "ball" tag, or the cloth will not collide with them.
+				GameObject[] balls = GameObject.FindGameObjectsWithTag("ball");
+				ClothSphereColliderPair[] colliders = new ClothSphereColliderPair[balls.Length];
+				for (var i = 0; i < balls.Length; i++)
 				{
-					colliders[i] = new ClothSphereColliderPair(_balls[i].GetComponent<SphereCollider>());
+					colliders[i] = new ClothSphereColliderPair(balls[i].GetComponent<SphereCollider>());
 				}				
 				net.GetComponent<Cloth>().sphereColliders = colliders;
 			}
@@ -193,14 +192,14 @@ namespace Telrolin.ArcadeMachine.Game
             // by a further 19. That comes on top of the 18 applied in SetupCameraPosition.
             if (SingletonInstance<AppData>.Instance.SelectedBall == 8 || SingletonInstance<AppData>.Instance.SelectedBall == 9 || SingletonInstance<AppData>.Instance.SelectedBall == 10)
             {
-                var newPosition = 19;
+                var backColliderOffset = 19;
                 var leftCollider = GameObject.FindGameObjectWithTag("leftCollider");
 				var rightCollider = GameObject.FindGameObjectWithTag("rightCollider");
                 var frontCollider = GameObject.FindGameObjectWithTag("backCollider1");
                 var backCollider = GameObject.FindGameObjectWithTag("backCollider2");
                 rightCollider.transform.localPosition = new Vector3(rightCollider.transform.localPosition.x + 6, rightCollider.transform.localPosition.y, rightCollider.transform.localPosition.z);
                 leftCollider.transform.localPosition = new Vector3(leftCollider.transform.localPosition.x - 6, leftCollider.transform.localPosition.y, leftCollider.transform.localPosition.z);
-                backCollider.transform.position = new Vector3(backCollider.transform.position.x, backCollider.transform.position.y, backCollider.transform.position.z + newPosition);
+                backCollider.transform.position = new Vector3(backCollider.transform.position.x, backCollider.transform.position.y, backCollider.transform.position.z + backColliderOffset);
             }
 			// Any mode outside 0 to 3 keeps the previous _currentBallCount.
 			if (SingletonInstance<AppData>.Instance.SelectedMode == 0)
@@ -228,10 +227,10 @@ namespace Telrolin.ArcadeMachine.Game
 			var newPosition = new Vector3(-0.2212515f, Camera.main.transform.position.y, Camera.main.transform.position.z);
 			Camera.main.transform.position = new Vector3(-0.06f, 3.329777f, 65.20628f);
 			Camera.main.fieldOfView = 68;
-            var range = 18;
+            var backColliderOffset = 18;
             var frontCollider = GameObject.FindGameObjectWithTag("backCollider1");
             var backCollider = GameObject.FindGameObjectWithTag("backCollider2");
-            backCollider.transform.position = new Vector3(backCollider.transform.position.x, backCollider.transform.position.y, backCollider.transform.position.z + range);
+            backCollider.transform.position = new Vector3(backCollider.transform.position.x, backCollider.transform.position.y, backCollider.transform.position.z + backColliderOffset);
         }
 		void SetupTableSkin()
 		{

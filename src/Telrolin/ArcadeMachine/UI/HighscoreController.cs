@@ -102,13 +102,13 @@ namespace Telrolin.ArcadeMachine.UI
             SingletonInstance<GameServiceController>.Instance.GetTopScores(TopScoresCallback);
         }
 
-        void TopScoresCallback(UsersMiniData[] obj)
+        void TopScoresCallback(UsersMiniData[] scores)
         {
             // A null or empty result counts as a failure and shows ErrorView in place of the list.
-            if (obj != null && obj.Length > 0)
+            if (scores != null && scores.Length > 0)
             {
-                obj = obj.OrderBy(a => a.Rank).ToArray();
-                StartCoroutine(FillScores(obj));
+                scores = scores.OrderBy(a => a.Rank).ToArray();
+                StartCoroutine(FillScores(scores));
             }
             else
             {

@@ -100,12 +100,12 @@ namespace Telrolin.ArcadeMachine.UI
 			FindObjectOfType<UIController>().ShowDialog("WOW, Your purchases were restored");
 		}
 
-		private void Instance_OnProductPurchaseFailed(UnityEngine.Purchasing.Product arg1, PurchaseFailureReason arg2)
+		private void Instance_OnProductPurchaseFailed(UnityEngine.Purchasing.Product product, PurchaseFailureReason reason)
 		{
 			FindObjectOfType<UIController>().HideLoading();
 
-			Debug.Log("STORE ERROR: " + arg2.ToString());
-			if (arg2 == PurchaseFailureReason.UserCancelled)
+			Debug.Log("STORE ERROR: " + reason.ToString());
+			if (reason == PurchaseFailureReason.UserCancelled)
 			{
 				FindObjectOfType<UIController>().ShowDialog("Eh, you have canceled purchase");
 			}
@@ -119,9 +119,9 @@ namespace Telrolin.ArcadeMachine.UI
 		/// If product data has not arrived yet, _products is null and FirstOrDefault throws. When
 		/// isPurchase is false, for example on a restore, no thank-you dialog is shown.
 		/// </summary>
-		private void Instance_OnProductPurchaseComplete(UnityEngine.Purchasing.Product arg1, bool isPurchase)
+		private void Instance_OnProductPurchaseComplete(UnityEngine.Purchasing.Product purchasedProduct, bool isPurchase)
 		{
-			var product = _products.FirstOrDefault(p => p.Id == arg1.definition.id);
+			var product = _products.FirstOrDefault(p => p.Id == purchasedProduct.definition.id);
 			if (product != null)
 			{
 				this.StoreTab.OnItemPurchased(product.Alias);

@@ -35,7 +35,7 @@ namespace Telrolin.ArcadeMachine.UI
         /// Set by a completed video so the incomplete callback that may follow it is swallowed once
         /// instead of showing the warning.
         /// </summary>
-        private bool flag = false;
+        private bool videoCompleted = false;
 
         void Awake()
         {
@@ -64,9 +64,9 @@ namespace Telrolin.ArcadeMachine.UI
             if (!enabled)
                 return;
 
-            if (flag)
+            if (videoCompleted)
             {
-                flag = false;
+                videoCompleted = false;
                 return;
             }
             FindObjectOfType<UIController>().ShowDialog("You must watch video to the end");
@@ -81,7 +81,7 @@ namespace Telrolin.ArcadeMachine.UI
             if (!enabled)
                 return;
 
-            flag = true;
+            videoCompleted = true;
             AppData.Instance.Points += PointToGrantOnVideo;
             RefreshPoints();
             FindObjectOfType<UIController>().ShowDialog("Thanks, you recieved " + PointToGrantOnVideo + " points");

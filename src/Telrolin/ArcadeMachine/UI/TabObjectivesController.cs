@@ -37,15 +37,15 @@ namespace Telrolin.ArcadeMachine.UI
             Debug.Log("dev: " + AppData.Instance.BonusPercentage);
             Debug.Log("dev: " + ObjectivesIds.Length);
 
-            int a = AppData.Instance.BonusPercentage;
-            int d = ObjectivesIds.Length;
+            int bonusPercentage = AppData.Instance.BonusPercentage;
+            int objectivesCount = ObjectivesIds.Length;
 
-            // Integer math truncates: with a = 3 and d = 10, 62 * 3 / 10 gives 18. An empty
-            // ObjectivesIds array makes d zero and throws.
-            int c = 62 * a / d;
+            // Integer math truncates: with a bonus of 3 and 10 objectives, 62 * 3 / 10 gives 18. An
+            // empty ObjectivesIds array makes the count zero and throws.
+            int shownPercentage = 62 * bonusPercentage / objectivesCount;
 
-            BonusPercentageLabel.text = c + " %";
-            Debug.Log("dev: " + c + " %");
+            BonusPercentageLabel.text = shownPercentage + " %";
+            Debug.Log("dev: " + shownPercentage + " %");
         }
 
         private void RefreshContent()

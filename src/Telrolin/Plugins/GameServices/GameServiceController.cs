@@ -177,7 +177,7 @@ namespace Telrolin.Plugins.GameServices
                 {
                     // The success flag is ignored; the outcome is judged only by whether scores
                     // are now filled.
-                    leaderboard.LoadScores((successCallback) =>
+                    leaderboard.LoadScores((success) =>
                      {
                          scores = leaderboard.scores;
                          if (scores != null && scores.Length > 0)
