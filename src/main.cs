@@ -282,7 +282,6 @@ public class main : MonoBehaviour
 
             var left_collider = GameObject.FindGameObjectWithTag("leftCollider");
             var right_collider = GameObject.FindGameObjectWithTag("rightCollider");
-            var _back_collider = GameObject.FindGameObjectWithTag("backCollider1");
             var back_collider = GameObject.FindGameObjectWithTag("backCollider2");
 
             right_collider.transform.localPosition = new Vector3(right_collider.transform.localPosition.x + 6.0f, right_collider.transform.localPosition.y, right_collider.transform.localPosition.z);
@@ -350,7 +349,6 @@ public class main : MonoBehaviour
         Camera.main.fieldOfView = 68;
 
         float back_z_delta = 18.0f;
-        var _back_collider = GameObject.FindGameObjectWithTag("backCollider1");
         var back_collider = GameObject.FindGameObjectWithTag("backCollider2");
 
         back_collider.transform.position = new Vector3(back_collider.transform.position.x, back_collider.transform.position.y, back_collider.transform.position.z + back_z_delta);
@@ -562,7 +560,7 @@ public class main : MonoBehaviour
         int shadowsCounter = 0;
 
         int ballsPerRow = 5;
-        float ballsRowDeltaY = soccerBallSize;
+        float ballsRowDeltaY = 10;
 
         for (int j = 0; j < ballsRowCount; j++)
         {
@@ -669,9 +667,9 @@ public class main : MonoBehaviour
         // timeScale, then hands over to Handler.
         for (int i = 1; i <= 4; i++)
         {
-            yield return new WaitForSeconds(1f * gameSpeed);
+            yield return new WaitForSeconds(gameSpeed);
             counter.GetComponent<Renderer>().material.mainTexture = sprites[i - 1];
-            counter.transform.localScale = new Vector3(soccerBallSize, soccerBallSize, soccerBallSize);
+            counter.transform.localScale = new Vector3(10, 10, 10);
         }
         Destroy(counter);
         StartCoroutine(Handler());
@@ -731,7 +729,7 @@ public class main : MonoBehaviour
             // of each level, so the two must stay balanced.
             if (level != 1)
             {
-                BoxCollider collider = (BoxCollider)GameObject.Find("nullCollider").GetComponent<Collider>();
+                BoxCollider collider = GameObject.Find("nullCollider").GetComponent<BoxCollider>();
                 collider.transform.localPosition = new Vector3(collider.transform.localPosition.x, collider.transform.localPosition.y, collider.transform.localPosition.z + 15.0f);
             }
 
@@ -788,7 +786,7 @@ public class main : MonoBehaviour
         // the first.
         if (level != 1)
         {
-            BoxCollider collider = (BoxCollider)GameObject.Find("nullCollider").GetComponent<Collider>();
+            BoxCollider collider = GameObject.Find("nullCollider").GetComponent<BoxCollider>();
             collider.transform.localPosition = new Vector3(collider.transform.localPosition.x, collider.transform.localPosition.y, collider.transform.localPosition.z - 15.0f);
         }
         float angle = -8.93706f;
@@ -834,7 +832,7 @@ public class main : MonoBehaviour
             // The hoop sweeps x back and forth over 0 to 20 and is then shifted by 10, giving -10
             // to 10. The fireworks follow it so bursts play at the hoop.
             float pingpong = Mathf.PingPong(Time.time * basketSpeed, 20);
-            pingpong -= soccerBallSize;
+            pingpong -= 10;
             basket.transform.position = new Vector3(pingpong, basket.transform.position.y, basket.transform.position.z);
 
             fireworksEmitter.transform.position = new Vector3(pingpong, basket.transform.position.y, basket.transform.position.z);
@@ -849,7 +847,7 @@ public class main : MonoBehaviour
             // hoop only once per frame.
             basketMove = false;
             float pingpong = Mathf.PingPong(Time.time * basketSpeed2, 20);
-            pingpong -= soccerBallSize;
+            pingpong -= 10;
             basket.transform.position = new Vector3(pingpong, basket.transform.position.y, basket.transform.position.z);
             fireworksEmitter.transform.position = new Vector3(pingpong, basket.transform.position.y, basket.transform.position.z);
         }
@@ -857,7 +855,7 @@ public class main : MonoBehaviour
 
     IEnumerator ShowTipz()
     {
-        yield return new WaitForSeconds(3 * 1);
+        yield return new WaitForSeconds(3);
         showTips = false;
         PlayerPrefs.SetInt("tips", 0);
         StartCoroutine(ShowTip());
@@ -866,7 +864,7 @@ public class main : MonoBehaviour
     IEnumerator ShowTip()
     {
         condition = "tip";
-        yield return new WaitForSeconds(4 * 1 * gameSpeed);
+        yield return new WaitForSeconds(4 * gameSpeed);
         condition = "";
     }
 
@@ -1063,9 +1061,9 @@ public class main : MonoBehaviour
                 // levels 1 to 4 map to ids 16 to 19.
                 if (totalGameScore >= localPointsAchievementsArray[level - 1])
                 {
-                    if (!SingletonInstance<AchievementsController>.Instance.AchievementIsUnlocked((int)level + 15))
+                    if (!SingletonInstance<AchievementsController>.Instance.AchievementIsUnlocked(level + 15))
                     {
-                        SingletonInstance<AchievementsController>.Instance.UnlockAchievement((int)level + 15);
+                        SingletonInstance<AchievementsController>.Instance.UnlockAchievement(level + 15);
                         SingletonInstance<AppData>.Instance.BonusPercentage++;
                     }
                     // This is set once per level (Counter clears it), so each level's score
@@ -1515,14 +1513,14 @@ public class main : MonoBehaviour
         // by the same 1.7. Sphere balls store the old radius first and restore it exactly.
         if (extraBallScaleSize != 0)
         {
-            var collider = (CapsuleCollider)ball.GetComponent<Rigidbody>().GetComponent<Collider>();
-            // Casting to CapsuleCollider throws if the ball's collider is another type; the same
-            // happens with SphereCollider below.
+            var collider = ball.GetComponent<Rigidbody>().GetComponent<CapsuleCollider>();
+            // This throws if the ball's collider is another type; the same happens with
+            // SphereCollider below.
             collider.radius = grow ? collider.radius * ballResizerDelta : collider.radius / ballResizerDelta;
         }
         else
         {
-            var collider = (SphereCollider)ball.GetComponent<Rigidbody>().GetComponent<Collider>();
+            var collider = ball.GetComponent<Rigidbody>().GetComponent<SphereCollider>();
             if (grow)
             {
                 ball.GetComponent<Ball>().PrevColliderRadius = collider.radius;
@@ -1623,27 +1621,22 @@ public class main : MonoBehaviour
         // The aim is the release point minus the last stored position for this slot. On desktop
         // BallMove only updates its x, so y is measured from the press point or from zero.
         Vector3 direction = dir - lastPositionsArray[i];
-        Vector3 newDirection = new Vector3(direction.x, direction.y, direction.z);
         // With one touch, a sideways component larger than 0.1 is divided by 3 so single-finger
         // throws drift less left or right; with several touches the vector is left as is.
         if (Input.touchCount == 1)
         {
-            if (Mathf.Abs(newDirection.x) > 0.1f)
+            if (Mathf.Abs(direction.x) > 0.1f)
             {
-                newDirection = new Vector3(newDirection.x / 3.0f, newDirection.y, newDirection.z);
+                direction = new Vector3(direction.x / 3.0f, direction.y, direction.z);
             }
-        }
-        else
-        {
-            newDirection = new Vector3(newDirection.x, newDirection.y, newDirection.z);
         }
 
         // After normalizing, only the direction counts; speed alone scales x and y. If the release
         // point equals the stored point the vector is zero and the throw gets no x or y speed.
-        newDirection = Vector3.Normalize(newDirection);
+        direction = Vector3.Normalize(direction);
 
-        float speedX = speed * newDirection.x;
-        float speedY = speed * newDirection.y;
+        float speedX = speed * direction.x;
+        float speedY = speed * direction.y;
         // Forward speed is fixed, so range toward the hoop does not depend on the swipe.
         float speedZ = 32;
 

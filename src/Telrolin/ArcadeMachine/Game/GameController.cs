@@ -113,15 +113,15 @@ namespace Telrolin.ArcadeMachine.Game
 			levelTimeIsUp = true;
 			StartCoroutine(ShowLevel());
 			GameObject.Find("levelText").GetComponent<HighScoreRunner>().runAnimation(true);
-			var counter = Instantiate(NumberPrefab, new Vector3(0, 8, 131), Quaternion.Euler(0, 180, 0)) as GameObject;
+			var counter = Instantiate(NumberPrefab, new Vector3(0, 8, 131), Quaternion.Euler(0, 180, 0));
 			counter.transform.parent = GameObject.Find("Scene").transform;
 			counter.name = "Counter";
-			// Swaps in four number textures, one each for textures 0 to 3, each after 1 *
-			// GameSpeed scaled seconds.
+			// Swaps in four number textures, one each for textures 0 to 3, each after GameSpeed
+			// scaled seconds.
 			for (var i = 1; i <= 4; i++)
 			{
-				yield return new WaitForSeconds(1 * GameSpeed);
-				counter.GetComponent<Renderer>().material.mainTexture = (Texture)NumberPrefabs[i - 1];
+				yield return new WaitForSeconds(GameSpeed);
+				counter.GetComponent<Renderer>().material.mainTexture = NumberPrefabs[i - 1];
 				counter.transform.localScale = new Vector3(10, 10, 10);
 			}
 			Destroy(counter);
@@ -195,7 +195,6 @@ namespace Telrolin.ArcadeMachine.Game
                 var backColliderOffset = 19;
                 var leftCollider = GameObject.FindGameObjectWithTag("leftCollider");
 				var rightCollider = GameObject.FindGameObjectWithTag("rightCollider");
-                var frontCollider = GameObject.FindGameObjectWithTag("backCollider1");
                 var backCollider = GameObject.FindGameObjectWithTag("backCollider2");
                 rightCollider.transform.localPosition = new Vector3(rightCollider.transform.localPosition.x + 6, rightCollider.transform.localPosition.y, rightCollider.transform.localPosition.z);
                 leftCollider.transform.localPosition = new Vector3(leftCollider.transform.localPosition.x - 6, leftCollider.transform.localPosition.y, leftCollider.transform.localPosition.z);
@@ -220,15 +219,13 @@ namespace Telrolin.ArcadeMachine.Game
 			}
 		}
 		/// <summary>
-		/// Overwrites the camera with fixed values. The first vector is computed but never used.
+		/// Overwrites the camera with fixed values.
 		/// </summary>
 		void SetupCameraPosition()
 		{
-			var newPosition = new Vector3(-0.2212515f, Camera.main.transform.position.y, Camera.main.transform.position.z);
 			Camera.main.transform.position = new Vector3(-0.06f, 3.329777f, 65.20628f);
 			Camera.main.fieldOfView = 68;
             var backColliderOffset = 18;
-            var frontCollider = GameObject.FindGameObjectWithTag("backCollider1");
             var backCollider = GameObject.FindGameObjectWithTag("backCollider2");
             backCollider.transform.position = new Vector3(backCollider.transform.position.x, backCollider.transform.position.y, backCollider.transform.position.z + backColliderOffset);
         }
@@ -255,8 +252,6 @@ namespace Telrolin.ArcadeMachine.Game
 			float yPos = -12f;
 			float zPos = 175;
 
-            var xStartPos = BallStartPosition;
-            int yDelta = BallsYpos;
             int xDelta = BallsXpos;
 
 
@@ -271,7 +266,7 @@ namespace Telrolin.ArcadeMachine.Game
 				for (var j = 0; j < ballsPerRow; j++)
 				{
 					yield return new WaitForSeconds(0.05f);
-					var ball = Instantiate(_currentBall, new Vector3(xPos, yPos, zPos), Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360))) as GameObject;
+					var ball = Instantiate(_currentBall, new Vector3(xPos, yPos, zPos), Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)));
                     
 					ball.transform.localScale = new Vector3(_currentBallSize + _currentBallExtraSize, _currentBallSize, _currentBallSize);
 					ball.transform.parent = BallsParent;
@@ -298,7 +293,7 @@ namespace Telrolin.ArcadeMachine.Game
             for (var i = 0; i < ballsLeftCount; i++)
 			{
 				yield return new WaitForSeconds(0.05f);
-                var ball = Instantiate(_currentBall, new Vector3(xPos, yPos, zPos), Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360))) as GameObject;
+                var ball = Instantiate(_currentBall, new Vector3(xPos, yPos, zPos), Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)));
                 
 				ball.transform.localScale = new Vector3(_currentBallSize + _currentBallExtraSize, _currentBallSize, _currentBallSize);
 				ball.transform.parent = BallsParent;

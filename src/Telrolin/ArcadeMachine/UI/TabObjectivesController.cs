@@ -86,8 +86,8 @@ namespace Telrolin.ArcadeMachine.UI
         /// </summary>
         IEnumerator FillObjectivesContentRoutine()
         {
-            GameObject rowPref0 = (Resources.Load("Prefabs/ObjectivesRowPrefab_0") as GameObject);
-            GameObject row0 = (Instantiate(rowPref0) as GameObject);
+            GameObject rowPref0 = Resources.Load("Prefabs/ObjectivesRowPrefab_0") as GameObject;
+            GameObject row0 = Instantiate(rowPref0);
             row0.transform.SetParent(ObjectivesContainer, false);
             bool isLocked0 = !AchievementsController.Instance.AchievementIsUnlocked(0);
             row0.transform.GetChild(1).GetChild(0).gameObject.SetActive(isLocked0);
@@ -97,8 +97,8 @@ namespace Telrolin.ArcadeMachine.UI
             row0.transform.GetChild(0).GetComponent<Button>().onClick.AddListener(ButtonRateUs);
 
 
-            GameObject rowPref1 = (Resources.Load("Prefabs/ObjectivesRowPrefab_1") as GameObject);
-            GameObject row1 = (Instantiate(rowPref1) as GameObject);
+            GameObject rowPref1 = Resources.Load("Prefabs/ObjectivesRowPrefab_1") as GameObject;
+            GameObject row1 = Instantiate(rowPref1);
             row1.transform.SetParent(ObjectivesContainer, false);
             bool isLocked1 = !AchievementsController.Instance.AchievementIsUnlocked(1);
             row1.transform.GetChild(1).GetChild(0).gameObject.SetActive(isLocked1);
@@ -110,10 +110,10 @@ namespace Telrolin.ArcadeMachine.UI
 
 
 
-            GameObject objectiveRow = (Resources.Load("Prefabs/ObjectivesRowPrefab") as GameObject);
+            GameObject objectiveRow = Resources.Load("Prefabs/ObjectivesRowPrefab") as GameObject;
             for (int i = 2; i < ObjectivesIds.Length; i++)
             {
-                GameObject row = (Instantiate(objectiveRow) as GameObject);
+                GameObject row = Instantiate(objectiveRow);
                 row.transform.SetParent(ObjectivesContainer, false);
                 row.transform.GetChild(0).GetComponent<Text>().text = ObjectivesIds[i];
                 bool isLocked = !AchievementsController.Instance.AchievementIsUnlocked(i);

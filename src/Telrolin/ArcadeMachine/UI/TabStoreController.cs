@@ -127,9 +127,7 @@ namespace Telrolin.ArcadeMachine.UI
 
         private bool BallIsOwned(int index)
         {
-            bool isOwn = SingletonInstance<AppData>.Instance.OwnedBalls[index];
-
-            return isOwn;
+            return SingletonInstance<AppData>.Instance.OwnedBalls[index];
         }
 
         private void SelectBall(int index)
@@ -234,9 +232,7 @@ namespace Telrolin.ArcadeMachine.UI
 
         private bool ModeIsOwned(int index)
         {
-            bool isOwn = SingletonInstance<AppData>.Instance.OwnedModes[index];
-
-            return isOwn;
+            return SingletonInstance<AppData>.Instance.OwnedModes[index];
         }
 
         private void SelectMode(int index)
@@ -327,9 +323,7 @@ namespace Telrolin.ArcadeMachine.UI
 
         private bool WallpaperIsOwned(int index)
         {
-            bool isOwn = SingletonInstance<AppData>.Instance.OwnedWallpapers[index];
-
-            return isOwn;
+            return SingletonInstance<AppData>.Instance.OwnedWallpapers[index];
         }
 
         private void SelectWallpaper(int index)
@@ -426,9 +420,7 @@ namespace Telrolin.ArcadeMachine.UI
 
         private bool ThemeIsOwned(int index)
         {
-            bool isOwn = SingletonInstance<AppData>.Instance.OwnedThemes[index];
-
-            return isOwn;
+            return SingletonInstance<AppData>.Instance.OwnedThemes[index];
         }
 
         private void SelectTheme(int index)
@@ -504,9 +496,7 @@ namespace Telrolin.ArcadeMachine.UI
 
         private bool BasketIsOwned(int index)
         {
-            bool isOwn = SingletonInstance<AppData>.Instance.OwnedBasket[index];
-
-            return isOwn;
+            return SingletonInstance<AppData>.Instance.OwnedBasket[index];
         }
 
         private void SelectBasket(int index)

@@ -42,7 +42,7 @@ namespace Telrolin.Game.Utils
                 _instance = this as T;
                 gameObject.name = typeof(T).Name;
                 // Kept across scene loads, so scene-placed duplicates meet the check below.
-                DontDestroyOnLoad((transform.gameObject));
+                DontDestroyOnLoad(gameObject);
             }
             else if (this != _instance)
             {
