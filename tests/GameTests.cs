@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 4-9, 21, 22: Game_2 (main) and the GameController scene.</summary>
+    /// <summary>Game_2 (main) and the GameController scene.</summary>
     public class GameTests : GameTest
     {
         static main Game => Camera.main.GetComponent<main>();
@@ -59,7 +59,7 @@ namespace Tests
 
         static bool LevelOver() => Heard("Main Camera plays horn at volume 0.7") || Lcd("levelText") == "  LEVEL 2";
 
-        // ---- job 4: the game session ----
+        // ---- the game session ----
 
         [Fact]
         public void SessionUsesTheChosenThemeBasketBallAndModeAndSpawnsRowsWithShadows()
@@ -145,7 +145,7 @@ namespace Tests
             Assert.Equal(1000f / 1920 * 145, new Vector2(v.x, v.y).magnitude, 2);
         }
 
-        // ---- job 5: scoring ----
+        // ---- scoring ----
 
         [Fact]
         public void BasketScoresAndUpdatesScoreHighScorePointsAndTotalWithTheDropSound()
@@ -236,7 +236,7 @@ namespace Tests
             Assert.All(sounds, s => Assert.EndsWith("at volume 0", s));
         }
 
-        // ---- job 6: combos ----
+        // ---- combos ----
 
         [Fact]
         public void CombosAddTimeFireworksAndRowAchievementsOnceAndShowLongRowMessages()
@@ -289,7 +289,7 @@ namespace Tests
             Assert.InRange(Seconds(Lcd("timeText")), last - 3, last - 1);
         }
 
-        // ---- job 7: levels and game over ----
+        // ---- levels and game over ----
 
         [Fact]
         public void TenBasketsPassLevelOneAndLevelTwoScoresDouble()
@@ -379,7 +379,7 @@ namespace Tests
             WaitFor(() => Shown("GameOverPanel"), 3f);
         }
 
-        // ---- job 8: pause ----
+        // ---- pause ----
 
         [Fact]
         public void PauseOpensThePanelAndStopsTheTimerUntilResumed()
@@ -474,7 +474,7 @@ namespace Tests
             Assert.Equal("Menu_2", EngineHost.ActiveScene);
         }
 
-        // ---- job 21: audio ----
+        // ---- audio ----
 
         [Fact]
         public void AudioControllersPlayTheirSoundsAndStaySilentWithSoundOff()
@@ -503,7 +503,7 @@ namespace Tests
             Assert.True(Heard("AudioControllerOld plays cash at volume 1"));
         }
 
-        // ---- job 22: the GameController scene ----
+        // ---- the GameController scene ----
 
         [Fact]
         public void GameControllerSetsUpSkinsBasketBallsNetAndCountdown()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 2 (menu), 3 (panels and back presses) and 9 (the menu's highscore panel).</summary>
+    /// <summary>The menu, its panels and back presses, and the menu's highscore panel.</summary>
     public class MenuTests : GameTest
     {
         public MenuTests()
@@ -23,7 +23,7 @@ namespace Tests
 
         static bool Recorded(string text) => EngineHost.Records.Any(r => r.Contains(text));
 
-        // ---- job 2: menu ----
+        // ---- menu ----
 
         [Fact]
         public void SoundSwitchFlipsTheSettingItsSpriteAndTheMusic()
@@ -82,7 +82,7 @@ namespace Tests
             Assert.True(EngineHost.QuitRequested);
         }
 
-        // ---- job 3: panels ----
+        // ---- panels ----
 
         [Fact]
         public void StoreOpensWithItsShowAnimationAndBackReturnsToTheMenu()
@@ -133,7 +133,7 @@ namespace Tests
             Assert.True(Active("StorePanel"));
         }
 
-        // ---- job 9: highscore panel (menu) ----
+        // ---- highscore panel (menu) ----
 
         [Fact]
         public void HighscoreShowsTheBestScoreTheRankedTopScoresAndALateInterstitial()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 20: AppData and PreferenceManager, and the rules of ownership, bonus and challenge selections.</summary>
+    /// <summary>AppData and PreferenceManager, and the rules of ownership, bonus and challenge selections.</summary>
     public class PlayerDataTests : GameTest
     {
         static AppData Data => AppData.Instance;

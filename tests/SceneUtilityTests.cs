@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 23: the scene utilities, in the scenes that hold them.</summary>
+    /// <summary>The scene utilities, in the scenes that hold them.</summary>
     public class SceneUtilityTests : GameTest
     {
         static void Open(string scene)

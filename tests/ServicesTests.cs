@@ -12,7 +12,7 @@ using ScreenCapture = Telrolin.ArcadeMachine.ScreenCapture;
 
 namespace Tests
 {
-    /// <summary>Jobs 14-19 and 24: achievements, ads, house ad, challenges, share, game services, Facebook pay.</summary>
+    /// <summary>Achievements, ads, house ad, challenges, share, game services, Facebook pay.</summary>
     public class ServicesTests : GameTest
     {
         const string Board = GPGSIds.leaderboard_basketball_machine;

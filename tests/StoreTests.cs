@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 10 (store tab), 11 (in-app purchases), 12 (points tab), 13 (objectives tab) and their rules.</summary>
+    /// <summary>The store tab, in-app purchases, the points tab, the objectives tab and their rules.</summary>
     public class StoreTests : GameTest
     {
         /// <summary>The menu with the player's points, then the store on its Store tab.</summary>
@@ -42,7 +42,7 @@ namespace Tests
 
         static bool Purchased => EngineHost.Records.Any(r => r.StartsWith("purchasing: paid") || r.StartsWith("purchasing: declined"));
 
-        // ---- job 10: store tab ----
+        // ---- store tab ----
 
         [Fact]
         public void BuyingABallWithEnoughPointsTakesThemOwnsAndSelectsIt()
@@ -156,7 +156,7 @@ namespace Tests
             Assert.Equal(1000000, Data.Points);
         }
 
-        // ---- job 11: in-app purchases ----
+        // ---- in-app purchases ----
 
         [Fact]
         public void OpeningTheStoreInitializesItAndPutsTheStorePricesOnTheButtons()
@@ -241,7 +241,7 @@ namespace Tests
             Assert.Equal(1000000, Data.Points);
         }
 
-        // ---- job 12: points tab ----
+        // ---- points tab ----
 
         [Fact]
         public void APaidPointPackAddsItsPoints()
@@ -270,7 +270,7 @@ namespace Tests
             Assert.Equal(dialog, Dialog);
         }
 
-        // ---- job 13: objectives tab ----
+        // ---- objectives tab ----
 
         [Fact]
         public void ObjectivesShowARowPerAchievementLockedOrUnlockedAndTheBonus()
