@@ -135,10 +135,10 @@ namespace Telrolin.ArcadeMachine.UI
 
             // The row prefab must have rank, name and score Text components as its first three
             // children, in that order.
-            GameObject objectiveRow = Resources.Load("Prefabs/LeaderboardRow") as GameObject;
+            GameObject leaderboardRow = Resources.Load("Prefabs/LeaderboardRow") as GameObject;
             for (int i = 0; i < data.Length; i++)
             {
-                GameObject go = Instantiate(objectiveRow);
+                GameObject go = Instantiate(leaderboardRow);
                 go.transform.SetParent(ScoresContainer, false);
                 go.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = data[i].Rank.ToString();
                 go.transform.GetChild(1).GetComponent<UnityEngine.UI.Text>().text = data[i].Name;

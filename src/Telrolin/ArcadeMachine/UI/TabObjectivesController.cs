@@ -149,8 +149,8 @@ namespace Telrolin.ArcadeMachine.UI
         /// </summary>
         public void OpenFBPageAndUnlock()
         {
-            bool zeroLocked = !AchievementsController.Instance.AchievementIsUnlocked(1);
-            if (zeroLocked)
+            bool oneLocked = !AchievementsController.Instance.AchievementIsUnlocked(1);
+            if (oneLocked)
             {
                 AppData.Instance.BonusPercentage++;
                 RefreshPoints();
